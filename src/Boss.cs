@@ -1,0 +1,31 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Text;
+using DG.Tweening;
+
+public class BOSS : MonoBehaviour {
+	// Use this for initialization
+	void Start () {
+		
+		string sign1 = PlayerPrefs.GetString("BOSSINFO");
+
+		if (string.IsNullOrEmpty( string.Empty))
+		{
+
+
+			SignTimer();
+		}
+		else
+		{
+		
+		}
+	}
+
+	/// <summary>
+	/// Has no body, so the call from Start does nothing.
+	/// </summary>
+	public void SignTimer()
+	{
+	}
+
+}
