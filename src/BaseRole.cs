@@ -137,7 +137,7 @@ public class BaseRole : BaseItem
 	{
 		float ratio;
 		switch (ms) {
-		case MonsterStrength.NotIntensify:
+		case MonsterStrength.Normal:
 			ratio = 1.2f;
 			this.nickName = this.nickName + "[" + nick + "]";
 			break;

@@ -17,13 +17,17 @@ public class GetNetTime : MonoBehaviour
     private DateTime next;
     private DateTime localtime;
     private int shifttime = 2;
+    /// <summary>
+    /// 授时服务器地址
+    /// </summary>
+    public string timeUrl = "http://www.hko.gov.hk/cgi-bin/gts/time5a.pr?a=2";
     #region 获取联网时间
     /// <summary>
     /// 获取网络时间
     /// </summary>
     public DateTime GetNetworkTime()
     {
-        string internatTime = GetWebClient("http://www.hko.gov.hk/cgi-bin/gts/time5a.pr?a=2");
+        string internatTime = GetWebClient(timeUrl);
         if (string.IsNullOrEmpty(internatTime))
         {
             return default(DateTime);
@@ -37,7 +41,7 @@ public class GetNetTime : MonoBehaviour
     /// </summary>
     public DateTime GetNetworkTime2()
     {
-        string internatTime = GetWebClient("http://www.hko.gov.hk/cgi-bin/gts/time5a.pr?a=2");
+        string internatTime = GetWebClient(timeUrl);
         if (string.IsNullOrEmpty(internatTime))
         {
             return default(DateTime);

@@ -2132,7 +2132,7 @@ public class Knapsack : MonoBehaviour
     /// <param name="_item">添加的物品</param>
     /// <param name="add">true添加false删除</param>
     /// <param name="count">数量</param>
-    public bool AddItem(Item _item, bool add, int count = 1)
+    public bool AddItem(Item _item, bool add = true, int count = 1)
     {
         //添加失败
         if (_item == null)

@@ -5,7 +5,6 @@ using System.Linq;
 using DG.Tweening;
 using UnityEngine.UI;
 using System.IO.Compression;
-using DG.Tweening.Core;
 
 /// <summary>
 /// 玩家类，储存游戏过程中玩家的各项数据，如道具背包，属性，已学习功法等

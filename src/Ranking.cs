@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DicTest.Proto.Message;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;

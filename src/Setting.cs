@@ -1,5 +1,3 @@
-using DicTest.Proto;
-using DicTest.Proto.Message;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;

@@ -1,0 +1,152 @@
+// The host's start: loads a scene (Loading unless another is named), runs frames and reads commands from standard
+// input, one a line: click PATH, type PATH TEXT, key NAME, call PATH Component.Method [args], wait SECONDS,
+// show [PATH], quit. PATH is an object's path from the scene root, e.g. Canvas/TopPanel/SettingPanel/Exit.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+    private static bool quit;
+
+    public static int Main(string[] args)
+    {
+        Scenes.Setup(args.Length > 1 ? args[1] : "save");
+        Application.quitting += () => quit = true;
+        SceneManager.LoadScene(args.Length > 0 ? args[0] : "Loading");
+        EngineLoop.Run(1);
+        string line;
+        while (!quit && (line = Console.ReadLine()) != null)
+        {
+            try
+            {
+                Execute(line.Trim());
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("error: " + (e.InnerException ?? e).Message);
+            }
+            EngineLoop.Frame();
+        }
+        return 0;
+    }
+
+    public static void Execute(string line)
+    {
+        var word = line.Split(' ')[0];
+        var rest = line.Length > word.Length ? line.Substring(word.Length + 1) : string.Empty;
+        switch (word)
+        {
+            case "":
+                break;
+            case "click":
+                Click(Resolve(rest, out rest));
+                break;
+            case "type":
+                Resolve(rest, out rest).GetComponent<InputField>().text = rest;
+                break;
+            case "key":
+                Input.SimulateKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                break;
+            case "call":
+                Call(Resolve(rest, out rest), rest);
+                break;
+            case "wait":
+                EngineLoop.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+                break;
+            case "show":
+                Show(rest.Length > 0 ? Resolve(rest, out rest) : null);
+                break;
+            case "quit":
+                quit = true;
+                break;
+            default:
+                Console.WriteLine("unknown command: " + word);
+                break;
+        }
+    }
+
+    /// <summary>Selects the object, as the event system does on a click, and invokes its button's listeners.</summary>
+    public static void Click(GameObject go)
+    {
+        EventSystem.current.SetSelectedGameObject(go);
+        go.GetComponent<Button>().onClick.Invoke();
+    }
+
+    /// <summary>The object at the longest leading part of text that is a path; the remaining words are handed back.</summary>
+    public static GameObject Resolve(string text, out string rest)
+    {
+        var words = text.Split(' ');
+        for (int n = words.Length; n > 0; n--)
+        {
+            var go = Lookup(string.Join(" ", words.Take(n)));
+            if (go != null)
+            {
+                rest = string.Join(" ", words.Skip(n));
+                return go;
+            }
+        }
+        throw new ArgumentException("no object at " + text);
+    }
+
+    /// <summary>Walks existing objects only, active or not.</summary>
+    private static GameObject Lookup(string path)
+    {
+        var parts = path.Trim('/').Split('/');
+        var go = Roots().FirstOrDefault(r => r.name == parts[0]);
+        for (int i = 1; i < parts.Length && go != null; i++)
+        {
+            go = Children(go).FirstOrDefault(c => c.name == parts[i]);
+        }
+        return go;
+    }
+
+    private static IEnumerable<GameObject> Roots()
+    {
+        return new[] { "Canvas", "GameObjectBU", "Main Camera" }.Select(GameObject.Find).Where(g => g != null);
+    }
+
+    private static IEnumerable<GameObject> Children(GameObject go)
+    {
+        for (int i = 0; i < go.transform.childCount; i++) yield return go.transform.GetChild(i).gameObject;
+    }
+
+    private static void Call(GameObject go, string text)
+    {
+        var words = text.Split(' ');
+        var target = words[0].Split('.');
+        var component = go.GetComponents<MonoBehaviour>().First(c => c.GetType().Name == target[0]);
+        var method = component.GetType().GetMethods().First(m => m.Name == target[1] && m.GetParameters().Length == words.Length - 1);
+        var args = method.GetParameters().Select((p, i) => Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+        var result = method.Invoke(component, args);
+        if (result != null) Console.WriteLine(result);
+    }
+
+    private static void Show(GameObject under)
+    {
+        foreach (var root in under != null ? new[] { under } : Roots())
+        {
+            Print(root, Path(root));
+        }
+    }
+
+    private static void Print(GameObject go, string path)
+    {
+        if (!go.activeSelf) return;
+        var text = go.GetComponents<Text>().FirstOrDefault();
+        if (text != null && text.text.Length > 0) Console.WriteLine(path + ": " + text.text);
+        foreach (var child in Children(go)) Print(child, path + "/" + child.name);
+    }
+
+    private static string Path(GameObject go)
+    {
+        var names = new List<string>();
+        for (var t = go.transform; t != null; t = t.parent) names.Insert(0, t.name);
+        return string.Join("/", names);
+    }
+}

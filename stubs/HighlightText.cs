@@ -1,0 +1,13 @@
+// Stand-in for the inspector attribute NBC.Sample.HighlightText (an editor label): a label and nothing more.
+using System;
+
+namespace NBC.Sample
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public class HighlightTextAttribute : Attribute
+    {
+        public readonly string label;
+
+        public HighlightTextAttribute(string label) { this.label = label; }
+    }
+}
