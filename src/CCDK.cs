@@ -150,7 +150,7 @@ public class CCDK : MonoBehaviour
             // followed by the AddYB score.
             reward += ("6001362-" + ((person.RMBCount < 1 ? 10 : 0) + person.rmb * person.rate)) + "+6001339-" + scorecount;
         }
-        // Both thresholds compare rmb after the rate has been applied.
+        // Both thresholds compare rmb as entered: rate was still its default 1 when rmb was computed.
         if (person.GoldCard > 0 && person.rmb >= 30)                         
         {
             if (reward.Length > 0 && reward[reward.Length - 1] != '+')
@@ -176,6 +176,7 @@ public class CCDK : MonoBehaviour
         // The stored time is one day after now.
         person.time = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd HH:mm:ss");
         List<string> newcdklist = new List<string> { person.cdk,person.ObjectID,reward,"-1",DateTime.Now.AddDays(3).ToString("yyyy-MM-dd HH:mm:ss") };
+        person.json = JsonUtility.ToJson(new Reward { rewardid = newcdklist[0], objectid = newcdklist[1], itemid = newcdklist[2], rewardcount = newcdklist[3], endtime = newcdklist[4] });
         // CreateXML reads the person field, so it must run after every field above is set.
         CreateXML();
         HelloBmob.manager.ShowRollTip("增加成功");
@@ -217,6 +218,8 @@ public class CCDK : MonoBehaviour
         noderate.InnerText = person.rate.ToString();
         XmlElement nodetime = xmlDoc.CreateElement("Time");
         nodetime.InnerText = person.time;
+        XmlElement nodejson = xmlDoc.CreateElement("Json");
+        nodejson.InnerText = person.json;
 
         elmNew.AppendChild(qqAccount);
         elmNew.AppendChild(qqName);
@@ -233,6 +236,7 @@ public class CCDK : MonoBehaviour
         elmNew.AppendChild(nodereward);
         elmNew.AppendChild(noderate);
         elmNew.AppendChild(nodetime);
+        elmNew.AppendChild(nodejson);
     }
 
     /// <summary>
@@ -285,8 +289,8 @@ public class CCDK : MonoBehaviour
                     }
                 }
             }
-            // Drops the trailing 7-character separator. With no Json element the string is empty,
-            // Remove throws ArgumentOutOfRangeException, and nothing is uploaded.
+            // Drops the trailing 7-character separator. Create writes a Json element into every
+            // record, so each recorded code is uploaded.
             json = json.Remove(json.Length - 7, 7);
             UpdateServer(json);
         }

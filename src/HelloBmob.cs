@@ -954,7 +954,7 @@ public class HelloBmob : MonoBehaviour
     {
         var bmobQuery = new BmobQuery();
         //查询CDK账号的数据
-        bmobQuery.WhereEqualTo("username", "BMOBACCOUNTCDK");
+        bmobQuery.WhereEqualTo("username", "redeem_operator");
         //执行查询方法
         var BmobUnity = GameObject.Find("GameObjectBU").transform.Find("GameObjectCDK").GetComponent<BmobUnity>();
         BmobUnity.Find<MyBmobUser>("_User", bmobQuery,

@@ -19,4 +19,8 @@ public class Person
     public string reward;
     public string time;
     public string log;
+    /// <summary>
+    /// 兑换码的Reward（JsonUtility），写入XML的Json节点，由SureCDK上传。
+    /// </summary>
+    public string json;
 }
