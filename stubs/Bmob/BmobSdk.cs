@@ -69,9 +69,9 @@ namespace cn.bmob.io
         }
     }
 
+    /// <summary>Named by the SDK's operator interface only.</summary>
     public class BmobRelation<T> where T : BmobTable
     {
-        public List<T> objects = new List<T>();
     }
 
     public abstract class BmobTable : IBmobWritable

@@ -1,6 +1,7 @@
 // Stand-in for the Bmob cloud server (not Bmob's code): tables kept in one JSON file, seeded on first use from
 // seed.json with the game's operator accounts. It checks what the server checks: a taken user name, the user name
-// and password of a login, and the session token of an update; updatedAt is set on every write.
+// and password of a login, and the session token of an update (each account gets one at sign-up or seeding, and
+// every login hands it out); updatedAt is set on every write.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,15 +26,19 @@ namespace cn.bmob.api
 
         private static Store Load()
         {
-            var file = File.Exists(dataFile) ? dataFile : Path.Combine(AppContext.BaseDirectory, "Bmob", "seed.json");
-            var store = JsonConvert.DeserializeObject<Store>(File.ReadAllText(file));
-            var now = DateTime.Now.ToString(TimeFormat);
-            foreach (var row in store.tables.Values.SelectMany(t => t).Where(r => !r.ContainsKey("objectId")))
-            {
-                row["objectId"] = NewId();
-                row["createdAt"] = row["updatedAt"] = now;
-            }
+            if (File.Exists(dataFile)) return JsonConvert.DeserializeObject<Store>(File.ReadAllText(dataFile));
+            var store = JsonConvert.DeserializeObject<Store>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Bmob", "seed.json")));
+            foreach (var row in store.tables.Values.SelectMany(t => t)) Stamp(row);
+            Save(store);
             return store;
+        }
+
+        /// <summary>A new row's id, creation time and session token.</summary>
+        private static void Stamp(Dictionary<string, object> row)
+        {
+            row["objectId"] = NewId();
+            row["createdAt"] = row["updatedAt"] = DateTime.Now.ToString(TimeFormat);
+            row["sessionToken"] = NewId() + NewId();
         }
 
         private static void Save(Store store)
@@ -75,10 +80,7 @@ namespace cn.bmob.api
                 throw new BmobException("username '" + name + "' already taken.");
             }
             var row = new Dictionary<string, object>(user);
-            var now = DateTime.Now.ToString(TimeFormat);
-            row["objectId"] = NewId();
-            row["createdAt"] = row["updatedAt"] = now;
-            row["sessionToken"] = NewId() + NewId();
+            Stamp(row);
             users.Add(row);
             Save(store);
             return Public(row);
@@ -92,8 +94,6 @@ namespace cn.bmob.api
             {
                 throw new BmobException("username or password incorrect.");
             }
-            row["sessionToken"] = NewId() + NewId();
-            Save(store);
             return Public(row);
         }
 
