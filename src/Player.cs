@@ -239,6 +239,7 @@ public class Player : BasePlayer {
             }
             text += "注册时间:" + log.birthtime + "\n";
             tran.Find("Role/Blessing/State").GetComponent<Text>().text = text;
+            RewardVIP();
         }
         else if (nowselect == "ShowHeart")
         {
