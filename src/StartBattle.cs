@@ -1,3 +1,4 @@
+// 战斗面板组件StartBattle，保存当前玩家。
 using UnityEngine;
 
 /// <summary>

@@ -1,3 +1,4 @@
+// 主界面入口UIManager，物品表与等级表LoadConfig，背包存档用的SaveList。
 using System;
 using System.Collections.Generic;
 using System.Globalization;
