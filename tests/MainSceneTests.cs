@@ -24,6 +24,7 @@ public class MainSceneTests : GameTest
 
         P.AddYB(500);
         UIManager.manager.knapsack.AddItem(UIManager.manager.GetItem("6001299"), true, 3);
+        UIManager.manager.knapsack.AddEquipment(new Equipment { id = UIManager.manager.GetID(), nickName = "青锋剑" }, true);
         UIManager.manager.SaveGame(false, true);
         var name = P.nickName;
         StartBattle.player = null;
@@ -31,6 +32,7 @@ public class MainSceneTests : GameTest
         Assert.Equal(name, P.nickName);
         Assert.Equal("元宝:500", TextAt("Canvas/Top/magiccoin"));
         Assert.Equal(3, UIManager.manager.GetBagItem(UIManager.manager.Loadconfig.library["6001299"].nickName).count);
+        Assert.Equal("青锋剑", UIManager.manager.knapsack.equipmentList.Single().nickName);
         Assert.Empty(EngineLoop.exceptions);
     }
 
