@@ -1,3 +1,4 @@
+// 技能：心法的一个技能位，由“技能·”物品学习（Knapsack.StudySkill）。
 using System;
 
 /// <summary>
