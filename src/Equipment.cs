@@ -114,15 +114,11 @@ public class Equipment : BaseItem
     }
 
     /// <summary>
-    /// 由基础属性算出强化后的值：每个强化等级加上 LevelUp 表中该级的 intensifyValue 倍，刻铭再乘 1.1，然后重算评分。
+    /// 由基础属性算出强化后的值：+N 加上 LevelUp 表第 N 行的 intensifyValue 倍，刻铭再乘 1.1，然后重算评分。
     /// </summary>
     void UpdateBase()
     {
-        float per = 1;
-        for (int i = 1; i <= intensifyLevel; i++)
-        {
-            per += UIManager.manager.Loadconfig.levelup[i.ToString()].intensifyValue;
-        }
+        float per = 1 + (intensifyLevel > 0 ? UIManager.manager.Loadconfig.levelup[intensifyLevel.ToString()].intensifyValue : 0);
         if (inscription > 0) per *= 1.1f;
         intensifyAttack = baseAttack * per;
         intensifyDefence = baseDefence * per;
@@ -182,7 +178,7 @@ public class Equipment : BaseItem
     }
 
     /// <summary>
-    /// 强化面板：41 级开放，最高 +15。Sure 消耗一个强化石和该级的 intensifyGold 金币，按 intensifyRate（百分比）成功；
+    /// 强化面板：41 级开放，最高 +15。Sure 消耗一个强化石和该级的 intensifyGold 金币，按 intensifyRate（0-1 的概率）成功；
     /// 冲击 11-15 级失败会掉一级，并有一成机会使装备消失，背包里有防爆符时消耗一张保住装备。
     /// Scroll 使用背包里等级最高的“卷轴·强化N”直接强化到 +N。特殊装备（8-11）没有基础属性，不能强化。
     /// </summary>
@@ -196,7 +192,7 @@ public class Equipment : BaseItem
         Item guard = itemList.FirstOrDefault(t => t.nickName == "防爆符");
         LevelUp next = intensifyLevel < 15 ? UIManager.manager.Loadconfig.levelup[(intensifyLevel + 1).ToString()] : null;
         UIManager.manager.UseText(panel.Find("Text"), "当前强化:+" + intensifyLevel + "\n" + (next == null ? "已经强化到最高等级" :
-            "成功率:" + next.intensifyRate + "%\n消耗:强化石*1 金币*" + next.intensifyGold) +
+            "成功率:" + next.intensifyRate * 100 + "%\n消耗:强化石*1 金币*" + next.intensifyGold) +
             "\n强化石:" + (stone == null ? 0 : stone.count) + " 防爆符:" + (guard == null ? 0 : guard.count));
         Wire(panel, "Sure", delegate
         {
@@ -217,7 +213,7 @@ public class Equipment : BaseItem
             }
             UIManager.manager.knapsack.AddItem(stone, false, 1);
             player.AddGold(-next.intensifyGold);
-            if (Random.Range(0, 100) < next.intensifyRate)
+            if (Random.Range(0, 100) < next.intensifyRate * 100)
             {
                 intensifyLevel++;
                 HelloBmob.manager.ShowRollTip("强化成功，当前强化+" + intensifyLevel);

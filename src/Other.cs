@@ -6,12 +6,13 @@ using UnityEngine;
 public class Other : MonoBehaviour
 {
     /// <summary>
-    /// 卖掉品质不高于 clearGems 的未上锁宝石（整堆，按 price 付金币）；tip 为真时提示清理的数量。
+    /// 卖掉等级不高于 clearGems 的未上锁宝石（整堆，按 price 付金币；宝石的 madeType 52-58 即一级到七级，与商店的子类相同）；
+    /// tip 为真时提示清理的数量。
     /// </summary>
     public void ClearGems(bool tip)
     {
         Knapsack knapsack = UIManager.manager.knapsack;
-        List<Item> gems = knapsack.itemList.FindAll(t => t.bigtype == 3 && !t.lockItem && t.quality <= StartBattle.player.log.clearGems);
+        List<Item> gems = knapsack.itemList.FindAll(t => t.bigtype == 3 && !t.lockItem && t.madeType - 51 <= StartBattle.player.log.clearGems);
         float gold = 0;
         foreach (Item gem in gems)
         {
