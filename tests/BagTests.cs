@@ -1,0 +1,214 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The main scene with a new player; the bag, the detail panel and its buttons are reached as a player would.</summary>
+public abstract class PlayTest : GameTest
+{
+    protected PlayTest()
+    {
+        Load("Main");
+    }
+
+    protected static Player P { get { return StartBattle.player; } }
+    protected static Knapsack K { get { return UIManager.manager.knapsack; } }
+
+    protected static Item Bag(string name, int count = 1)
+    {
+        K.AddItem(UIManager.manager.GetItem(name, 0), true, count);
+        return UIManager.manager.GetBagItem(name);
+    }
+
+    protected static float Count(string name)
+    {
+        Item item = UIManager.manager.GetBagItem(name);
+        return item == null ? 0 : item.count;
+    }
+
+    /// <summary>Opens the item's detail and presses Use.</summary>
+    protected static void Use(string name)
+    {
+        K.ShowEquipment(true, null, UIManager.manager.GetBagItem(name));
+        Click("Canvas/ShowObject/Content/Use");
+    }
+
+    protected static void Press(GameObject go)
+    {
+        Program.Click(go);
+        EngineLoop.Frame();
+    }
+
+    protected static void Type(string path, string text)
+    {
+        At(path).GetComponent<InputField>().text = text;
+    }
+
+    protected static string Log { get { return string.Join("", HelloBmob.manager.loglist) + string.Join("\n", Tips()); } }
+
+    protected static int Shown { get { return K.poolKnapsack.Count(t => t.activeSelf); } }
+}
+
+public class BagTests : PlayTest
+{
+    [Fact]
+    public void TheBagTabOpensAnItemWhoseUseButtonEatsIt()
+    {
+        Bag("面包", 3);
+        Click("Canvas/UpFunction/FunctionBar_Article/Prop");
+        Press(K.poolKnapsack[0]);
+        Assert.Contains("面包", TextAt("Canvas/ShowObject/Content/Image/Text"));
+        Assert.Equal("使用", TextAt("Canvas/ShowObject/Content/Use/Text"));
+        Click("Canvas/ShowObject/Content/Use");
+        Assert.Equal(2, Count("面包"));
+        Assert.Equal(1800, (int)P.energy);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    [Fact]
+    public void FoodFillsEnergyToTheCapAndIsRefusedWhenFull()
+    {
+        Bag("面包", 2);
+        P.energy = P.maxenergy - 100;
+        Use("面包");
+        Assert.Equal(P.maxenergy, P.energy);
+        Use("面包");
+        Assert.Contains("已经吃饱啦", Log);
+        Assert.Equal(1, Count("面包"));
+    }
+
+    [Fact]
+    public void YuanbaoItemsAddTheirAmountAndALockedItemIsRefused()
+    {
+        Bag("100元宝", 2);
+        Use("100元宝");
+        Assert.Equal(100, P.YB);
+        Assert.Equal("元宝:100", TextAt("Canvas/Top/magiccoin"));
+
+        K.ShowEquipment(true, null, UIManager.manager.GetBagItem("100元宝"));
+        Click("Canvas/ShowObject/Content/Lock");
+        Assert.True(UIManager.manager.GetBagItem("100元宝").lockItem);
+        Click("Canvas/ShowObject/Content/Use");
+        Assert.Contains("请解锁物品再使用", Log);
+        Assert.Equal(100, P.YB);
+        Assert.Equal(1, Count("100元宝"));
+    }
+
+    [Fact]
+    public void SpeedScrollsOnlyWorkInTheirOrder()
+    {
+        Bag("卷轴·二级速度");
+        Bag("卷轴·一级速度");
+        Use("卷轴·二级速度");
+        Assert.Equal(1.5, P.fightspeed);
+        Assert.Equal(1, Count("卷轴·二级速度"));
+        Use("卷轴·一级速度");
+        Assert.Equal(2, P.fightspeed);
+        Use("卷轴·二级速度");
+        Assert.Equal(4, P.fightspeed);
+        Assert.Equal("战斗速度:4倍", TextAt("Canvas/Fight/FightSpeed"));
+    }
+
+    [Fact]
+    public void ATabPagesTwentySevenAtATime()
+    {
+        foreach (Item gem in UIManager.manager.Loadconfig.library.Values.Where(t => t.bigtype == 3).Take(30).ToList())
+        {
+            K.AddItem(gem, true, 1);
+        }
+        Click("Canvas/UpFunction/FunctionBar_Article/Gemstone");
+        Assert.Equal(27, Shown);
+        Assert.True(At("Canvas/Article/Down").activeSelf);
+        Assert.False(At("Canvas/Article/Up").activeSelf);
+        Click("Canvas/Article/Down");
+        Assert.Equal(3, Shown);
+        Assert.True(At("Canvas/Article/Up").activeSelf);
+        Click("Canvas/Article/Down");
+        Assert.Equal(3, Shown);
+    }
+
+    [Fact]
+    public void RenameTakesAValidNameAndRefusesEmptyLongOrSensitiveOnes()
+    {
+        Bag("更名卡");
+        Use("更名卡");
+        string name = P.nickName;
+        foreach (string bad in new[] { "", "一二三四五六七八", "a b!" })
+        {
+            Type("Canvas/TopPanel/BGClick/InputField", bad);
+            Click("Canvas/TopPanel/BGClick/Sure");
+            Assert.Equal(name, P.nickName);
+        }
+        Assert.Contains("昵称长度最少一个字符最多七个", Log);
+        Assert.Contains("有敏感字符", Log);
+        Type("Canvas/TopPanel/BGClick/InputField", "少侠_01");
+        Click("Canvas/TopPanel/BGClick/Sure");
+        Assert.Equal("少侠_01", P.nickName);
+        Assert.StartsWith("少侠_01", TextAt("Canvas/Top/nickName"));
+    }
+
+    [Fact]
+    public void ChangingSexSwapsTheDefaultPortrait()
+    {
+        bool boy = P.sex;
+        Bag("转性丹");
+        Use("转性丹");
+        Assert.Equal(!boy, P.sex);
+        Assert.Equal(boy ? 200 : 100, P.iconpath);
+    }
+
+    [Fact]
+    public void JoiningASectTeachesTheFirstHeartAndTheInvitationConvertsGems()
+    {
+        P.level = 9;
+        P.AddExp(1e6f);
+        Assert.Equal(10, P.level);
+        Assert.True(At("Canvas/SelectArt").activeSelf);
+        Click("Canvas/SelectArt/SelectArt/Wood");
+        Click("Canvas/SelectArt/SureJoin/Sure");
+        Assert.Equal(Art.XingXiu, P.art);
+        Assert.Equal("星宿", P.artstr);
+        Assert.True(P.heart1.use && P.heart1.skill2.use);
+        Assert.Same(P.heart1.skill1, P.skill[4]);
+        Click("Canvas/UpFunction/FunctionBar_Role/Button (2)");
+        Assert.Contains(P.heart1.nickName, TextAt("Canvas/Role/Skill/State"));
+
+        Item gem = UIManager.manager.GetItem("三级金攻石", 0);
+        gem.use = true;
+        P.holelist[3][2] = gem;
+        Bag("门派邀请函");
+        Use("门派邀请函");
+        Click("Canvas/SelectArt/SelectArt/Water");
+        Click("Canvas/SelectArt/SureJoin/Sure");
+        Assert.Equal("天山", P.artstr);
+        Assert.Equal("三级水攻石", P.E4hole[2].nickName);
+        Assert.True(P.E4hole[2].use);
+        Assert.Contains("属性宝石已经自动转换为门派主属性", Log);
+    }
+
+    [Fact]
+    public void BuyingInTheShopTakesYuanbaoAndRefusesWhenShortOrFull()
+    {
+        Shop shop = At("Canvas/Shop").GetComponent<Shop>();
+        P.AddYB(1000);
+        Click("Canvas/UpFunction/FunctionBar_Shop/Prop");
+        Press(shop.poolShop[0]);
+        Item item = UIManager.manager.GetItem(TextAt("Canvas/ShowObject/Content/Image/Text").Split('>')[1].Split('<')[0], 0);
+        Assert.Equal("购买", TextAt("Canvas/ShowObject/Content/Use/Text"));
+        Type("Canvas/ShowObject/Content/InputField", "2");
+        Click("Canvas/ShowObject/Content/Use");
+        Assert.Equal(1000 - 2 * item.YBprice, P.YB);
+        Assert.Equal(2, Count(item.nickName));
+
+        P.AddYB(-P.YB);
+        Click("Canvas/ShowObject/Content/Use");
+        Assert.Contains("元宝不足", Log);
+        Assert.Equal(2, Count(item.nickName));
+
+        P.AddYB(1000);
+        P.log.maxItemBagCount = K.itemList.Count - 5;
+        Click("Canvas/ShowObject/Content/Use");
+        Assert.Contains("背包已经达到上限无法购买", Log);
+        Assert.Equal(2, Count(item.nickName));
+    }
+}
