@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// 心法 1-9 依次为天机卷、玄心卷、秋水卷、逍遥卷、离殇卷、大雅卷、七星卷、阴阳卷、战神图录。
-/// 天机卷加入门派（10 级）时学会，玄心卷和逍遥卷是一转（59 级）、二转（89 级）的心法，其余按序号每本晚十级。
+/// 天机卷加入门派（10 级）时学会，玄心卷和逍遥卷是一转（59 级）、二转（89 级）的心法，其余的学习等级为序号乘十。
 /// </summary>
 [Serializable]
 public class Heart
@@ -21,7 +21,7 @@ public class Heart
     public Skill skill4 = new Skill();
 
     static readonly string[] names = { "天机卷", "玄心卷", "秋水卷", "逍遥卷", "离殇卷", "大雅卷", "七星卷", "阴阳卷", "战神图录" };
-    static readonly int[] learnLevels = { 10, 59, 30, 89, 40, 50, 60, 70, 90 };
+    static readonly int[] learnLevels = { 10, 59, 30, 89, 50, 60, 70, 80, 90 };
 
     public Heart(int id)
     {
