@@ -68,6 +68,7 @@ public class AccountTests : GameTest
         EngineLoop.Run(1);
         Assert.NotNull(GameObject.Find("GameObjectBU"));
         Assert.Null(GameObject.Find("Canvas").GetComponent<Loading>());
+        Assert.Empty(EngineLoop.exceptions);
     }
 
     [Fact]
@@ -87,5 +88,72 @@ public class AccountTests : GameTest
         Assert.Contains(Convert.ToBase64String(File.ReadAllBytes(file)), store);
         Assert.DoesNotContain("missing.txt", store);
         Assert.Empty(EngineLoop.exceptions);
+    }
+
+    private const string Setting = "Canvas/TopPanel/SettingPanel/";
+
+    private static CloudCount Counts()
+    {
+        return (CloudCount)JsonUtility.FromJson(Server(HelloBmob.manager.myaccount).readCloud, typeof(CloudCount));
+    }
+
+    [Fact]
+    public void TheVersionCheckSaysUpToDateOffersTheUpdateOfANewerVersionAndShowsTheNotice()
+    {
+        Load("Main");
+        HelloBmob.manager.CheckVersion(true);
+        Assert.Contains("已经是最新版本", Tips());
+
+        SetServer("ALL3", u => u.version = "1.0.1");
+        Click(Setting + "Sign");
+        Assert.Contains("当前版本为1.0.0\n<color=red>最新版本为1.0.1</color>", Tips());
+        var update = HelloBmob.manager.go.transform.Find("Other");
+        Assert.True(update.gameObject.activeSelf);
+        Assert.Equal("更新", update.GetComponentInChildren<UnityEngine.UI.Text>().text);
+
+        EngineLoop.Run(3);
+        Assert.True(At("Canvas/Notice").activeSelf);
+        Assert.Equal(Server("ALL3").notice, TextAt("Canvas/Notice/Text"));
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    [Fact]
+    public void CloudSaveStoresTheSaveAndCloudLoadWritesItBackBothCounted()
+    {
+        Load("Main");
+        Click(Setting + "Cloud");
+        Click(Setting + "Cloud");
+        Assert.Contains("保存完毕", Tips());
+        var keys = new[] { "PlayerInformation", "equipmentList", "itemList" };
+        var saved = keys.Select(PlayerPrefs.GetString).ToArray();
+        var me = Server(HelloBmob.manager.myaccount);
+        Assert.Equal(saved, new[] { me.playerdata, me.playerdata2, me.playerdata3 });
+        Assert.Equal(1, Counts().currentSave);
+
+        foreach (var k in keys) PlayerPrefs.SetString(k, string.Empty);
+        Click(Setting + "ReadCloud");
+        Click(Setting + "ReadCloud");
+        EngineLoop.Frame();
+        Assert.NotNull(At("Canvas").GetComponent<Loading>());
+        Assert.Equal(saved, keys.Select(PlayerPrefs.GetString).ToArray());
+        Assert.Equal(1, Counts().currentDownLoad);
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    [Fact]
+    public void CloudSaveAndLoadAreRefusedPastTheirLimits()
+    {
+        Load("Main");
+        SetServer(HelloBmob.manager.myaccount, u => u.readCloud = JsonUtility.ToJson(new CloudCount { clear = true, currentSave = 470, currentDownLoad = 3 }));
+        Click(Setting + "Cloud");
+        Click(Setting + "Cloud");
+        Assert.Contains("次数不足", Tips());
+        Click(Setting + "ReadCloud");
+        Click(Setting + "ReadCloud");
+        Assert.Equal(2, Tips().Count(t => t == "次数不足"));
+        Assert.Null(Server(HelloBmob.manager.myaccount).playerdata);
+        Assert.Equal(470, Counts().currentSave);
+        Assert.Equal(3, Counts().currentDownLoad);
+        Assert.Null(At("Canvas").GetComponent<Loading>());
     }
 }
