@@ -43,9 +43,11 @@ public class AccountTests : GameTest
     }
 
     [Fact]
-    public void AStartWithAnAccountTheServerDoesNotKnowSaysWrongNameOrPassword()
+    public void AStartWithAWrongPasswordSaysWrongNameOrPassword()
     {
-        PlayerPrefs.SetInt("ALREADYSIGN", 1);
+        Load("Loading");
+        SetServer(HelloBmob.manager.myaccount, u => u.password = "another");
+        HelloBmob.mbu = null;
         Load("Loading");
         Assert.Null(HelloBmob.mbu);
         Assert.Contains(Tips(), t => t.StartsWith("02用户名或密码不正确\n" + HelloBmob.manager.myaccount));
