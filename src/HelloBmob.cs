@@ -246,7 +246,7 @@ public class HelloBmob : MonoBehaviour
                 return;
             }
 
-            var p2 = Regex.Split(resp.readCloud, "#######", RegexOptions.IgnoreCase);
+            var p2 = Regex.Split(EncryptionCode.DecryptionRank(resp.readCloud), "#######", RegexOptions.IgnoreCase);
             //unity字符串切分，//P.S. Regex是正则表达式的意思
             var str = string.Empty;
             var v = 0;
