@@ -53,6 +53,10 @@ public class UIManager : MonoBehaviour
         tran.Find("Shop").GetComponent<Shop>().Register(tran);
         tran.Find("TopPanel/SettingPanel").GetComponent<Setting>().Init();
         tran.Find("Role/Achievement").GetComponent<Achievement>().Init();
+        // 排行榜按钮：打开时下载排行榜，面板里的按钮再切换榜单和翻页
+        tran.Find("Top/Ranking").GetComponent<Button>().onClick.AddListener(() => {
+            HelloBmob.manager.GetRank(RankType.RankLevel, true);
+        });
         tran.Find("Fight").GetComponent<StartBattle>().SetFightSpeed();
         player.CalculateBaseAttribute();
         // 离线期间按离开时间恢复精力
