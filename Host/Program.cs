@@ -121,8 +121,14 @@ public static class Program
         var words = text.Split(' ');
         var target = words[0].Split('.');
         var component = go.GetComponents<MonoBehaviour>().First(c => c.GetType().Name == target[0]);
-        var method = component.GetType().GetMethods().First(m => m.Name == target[1] && m.GetParameters().Length == words.Length - 1);
-        var args = method.GetParameters().Select((p, i) => Convert.ChangeType(words[i + 1], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+        var given = words.Skip(1).Where(w => w.Length > 0).ToArray();
+        var method = component.GetType().GetMethods().First(m => m.Name == target[1]
+            && (m.GetParameters().Count(p => !p.IsOptional) <= given.Length && given.Length <= m.GetParameters().Length
+                || m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(string[])));
+        var parameters = method.GetParameters();
+        // A string[] parameter takes all the words; missing optional arguments take their defaults.
+        var args = parameters.Length == 1 && parameters[0].ParameterType == typeof(string[]) ? new object[] { given }
+            : parameters.Select((p, i) => i < given.Length ? Convert.ChangeType(given[i], p.ParameterType, CultureInfo.InvariantCulture) : p.DefaultValue).ToArray();
         var result = method.Invoke(component, args);
         if (result != null) Console.WriteLine(result);
     }
