@@ -16,6 +16,7 @@ public static class Scenes
     {
         Application.persistentDataPath = Path.GetFullPath(saveFolder);
         Application.dataPath = Path.Combine(Application.persistentDataPath, "Data");
+        Directory.CreateDirectory(Application.dataPath + "!/assets/");
         BmobServer.dataFile = Path.Combine(Application.persistentDataPath, "bmob.json");
         if (timeUrl == null) timeUrl = TimeServer.Start();
         SceneManager.Register("Loading", BuildLoading);
