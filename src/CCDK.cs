@@ -73,7 +73,7 @@ public class CCDK : MonoBehaviour
         {
             QueryObjectID(string.Empty);
         });
-        filePath = "F:/MainGodSp2018/MainGodSp/Assets/WebPlayerTemplates/XML/CCDK.xml";
+        filePath = Path.GetFullPath("F:/MainGodSp2018/MainGodSp/Assets/WebPlayerTemplates/XML/CCDK.xml");
     }
 
     /// <summary>
