@@ -17,6 +17,8 @@ public static class Scenes
         Application.persistentDataPath = Path.GetFullPath(saveFolder);
         Application.dataPath = Path.Combine(Application.persistentDataPath, "Data");
         Directory.CreateDirectory(Application.dataPath + "!/assets/");
+        // CCDK keeps its records in this folder, taken relative to the working folder.
+        Directory.CreateDirectory("F:/MainGodSp2018/MainGodSp/Assets/WebPlayerTemplates/XML");
         BmobServer.dataFile = Path.Combine(Application.persistentDataPath, "bmob.json");
         if (timeUrl == null) timeUrl = TimeServer.Start();
         SceneManager.Register("Loading", BuildLoading);
