@@ -55,7 +55,7 @@ public class GearTests : PlayTest
     }
 
     [Fact]
-    public void IntensifyUsesOneStoneARaisesTheBaseAndNeedsAStone()
+    public void IntensifyUsesOneStoneAndRaisesTheBaseAScrollJumpsToItsLevel()
     {
         P.level = 41;
         P.AddGold(100000);
@@ -73,6 +73,10 @@ public class GearTests : PlayTest
         Click("Canvas/ShowObject/IntensifyEquipment/Sure");
         Assert.Contains("需要强化石", Log);
         Assert.Equal(1, e.intensifyLevel);
+        Bag("卷轴·强化10");
+        Click("Canvas/ShowObject/IntensifyEquipment/Scroll");
+        Assert.Equal(10, e.intensifyLevel);
+        Assert.Equal(0, Count("卷轴·强化10"));
     }
 
     [Fact]
