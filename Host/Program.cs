@@ -1,6 +1,7 @@
 // The host's start: loads a scene (Loading unless another is named), runs frames and reads commands from standard
 // input, one a line: click PATH, type PATH TEXT, key NAME, call PATH Component.Method [args], wait SECONDS,
-// show [PATH], quit. PATH is an object's path from the scene root, e.g. Canvas/TopPanel/SettingPanel/Exit.
+// show [PATH], quit. PATH is an object's path from the scene root, e.g. Canvas/TopPanel/SettingPanel/Exit;
+// Component.field.Method calls a method of what a component holds, e.g. `call Canvas/Fight StartBattle.player.AddExp 500`.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -120,9 +121,14 @@ public static class Program
     {
         var words = text.Split(' ');
         var target = words[0].Split('.');
-        var component = go.GetComponents<MonoBehaviour>().First(c => c.GetType().Name == target[0]);
+        object component = go.GetComponents<MonoBehaviour>().First(c => c.GetType().Name == target[0]);
+        // Component.field.Method reaches an object the component holds, e.g. StartBattle.player.AddExp.
+        for (int i = 1; i < target.Length - 1; i++)
+        {
+            component = component.GetType().GetField(target[i]).GetValue(component);
+        }
         var given = words.Skip(1).Where(w => w.Length > 0).ToArray();
-        var method = component.GetType().GetMethods().First(m => m.Name == target[1]
+        var method = component.GetType().GetMethods().First(m => m.Name == target[target.Length - 1]
             && (m.GetParameters().Count(p => !p.IsOptional) <= given.Length && given.Length <= m.GetParameters().Length
                 || m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType == typeof(string[])));
         var parameters = method.GetParameters();
