@@ -134,7 +134,8 @@ public static class Program
         var parameters = method.GetParameters();
         // A string[] parameter takes all the words; missing optional arguments take their defaults.
         var args = parameters.Length == 1 && parameters[0].ParameterType == typeof(string[]) ? new object[] { given }
-            : parameters.Select((p, i) => i < given.Length ? Convert.ChangeType(given[i], p.ParameterType, CultureInfo.InvariantCulture) : p.DefaultValue).ToArray();
+            : parameters.Select((p, i) => i >= given.Length ? p.DefaultValue : p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, given[i])
+                : Convert.ChangeType(given[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
         var result = method.Invoke(component, args);
         if (result != null) Console.WriteLine(result);
     }
