@@ -20,6 +20,15 @@ public abstract class PlayTest : GameTest
         return UIManager.manager.GetBagItem(name);
     }
 
+    /// <summary>A piece of the given slot, level and stars put in the bag as a chest reward is.</summary>
+    protected static Equipment Piece(int type, int level, int stars = 5)
+    {
+        Equipment e = new Equipment();
+        e.CreatEquipment(type, level, "GOD", stars, false);
+        K.AddEquipment(e, true);
+        return e;
+    }
+
     protected static float Count(string name)
     {
         Item item = UIManager.manager.GetBagItem(name);
@@ -128,6 +137,52 @@ public class BagTests : PlayTest
     }
 
     [Fact]
+    public void SortButtonsReorderTheEquipmentBagAndTheShownItems()
+    {
+        Piece(0, 0, 2);
+        Piece(5, 0, 7);
+        Piece(3, 0, 4);
+        Click("Canvas/UpFunction/FunctionBar_Article/Equipment");
+        Click("Canvas/Article/Orderby/ShopItem (1)");
+        Assert.Equal(new float[] { 7, 4, 2 }, K.equipmentList.Select(t => t.quality));
+        Assert.Contains(K.equipmentList[0].nickName, K.poolKnapsack[0].GetComponent<Text>().text);
+
+        Bag("一级原石");
+        Bag("面包");
+        Bag("副本重置卡");
+        Click("Canvas/UpFunction/FunctionBar_Article/Prop");
+        Click("Canvas/Article/Orderby/ShopItem (3)");
+        Assert.Equal(new[] { "面包", "副本重置卡", "一级原石" }, K.poolKnapsack.Take(3).Select(t => t.GetComponent<Text>().text.Split('>')[1].Split('<')[0]));
+        Assert.Equal("一级原石", K.itemList[0].nickName);
+    }
+
+    [Fact]
+    public void AFullBagSellsItsUnlockedLowGemsFirst()
+    {
+        Bag("一级攻击宝石", 5);
+        Bag("一级体力宝石", 2).lockItem = true;
+        Bag("二级攻击宝石");
+        P.log.maxItemBagCount = K.itemList.Count;
+        Bag("面包");
+        Assert.Equal(0, Count("一级攻击宝石"));
+        Assert.Equal(new float[] { 2, 1, 1 }, new[] { Count("一级体力宝石"), Count("二级攻击宝石"), Count("面包") });
+        Assert.Equal(5 * 20, P.gold);
+        Assert.Contains("清理了1种宝石", Log);
+    }
+
+    [Fact]
+    public void ACloneSharesNothingWithTheLibraryEntry()
+    {
+        Item entry = UIManager.manager.Loadconfig.library["6001201"];
+        Item copy = entry;
+        DepthClone.Clone(ref copy);
+        Assert.NotSame(entry, copy);
+        Assert.Equal(entry.nickName, copy.nickName);
+        copy.count = 99;
+        Assert.NotEqual(99, entry.count);
+    }
+
+    [Fact]
     public void RenameTakesAValidNameAndRefusesEmptyLongOrSensitiveOnes()
     {
         Bag("更名卡");
@@ -148,18 +203,29 @@ public class BagTests : PlayTest
     }
 
     [Fact]
-    public void ChangingSexSwapsTheDefaultPortrait()
+    public void IconPillsOfTheSameSexChangeThePortraitAndChangingSexResetsIt()
     {
-        bool boy = P.sex;
+        P.sex = true;
+        Bag("易容丹-扈三娘");
+        Bag("易容丹-杨云峰");
+        int icon = P.iconpath;
+        Use("易容丹-扈三娘");
+        Assert.Contains("无法使用异性头像", Log);
+        Assert.Equal(icon, P.iconpath);
+        Use("易容丹-杨云峰");
+        Assert.Equal(101, P.iconpath);
         Bag("转性丹");
         Use("转性丹");
-        Assert.Equal(!boy, P.sex);
-        Assert.Equal(boy ? 200 : 100, P.iconpath);
+        Assert.False(P.sex);
+        Assert.Equal(200, P.iconpath);
     }
 
     [Fact]
-    public void JoiningASectTeachesTheFirstHeartAndTheInvitationConvertsGems()
+    public void JoiningASectTeachesTheFirstHeartRebuildsSpecialGearAndTheInvitationConvertsGems()
     {
+        P.equipmentlist[11].level = 35;
+        P.equipmentlist[9].level = 20;
+        P.equipmentlist[8].level = 10;
         P.level = 9;
         P.AddExp(1e6f);
         Assert.Equal(10, P.level);
@@ -170,6 +236,10 @@ public class BagTests : PlayTest
         Assert.Equal("星宿", P.artstr);
         Assert.True(P.heart1.use && P.heart1.skill2.use);
         Assert.Same(P.heart1.skill1, P.skill[4]);
+        Equipment[] gear = { P.equipmentlist[11], P.equipmentlist[9], P.equipmentlist[8] };
+        Assert.Equal(new[] { "暗器", "坐骑", "时装" }, gear.Select(t => t.type));
+        Assert.Equal(new[] { 35f, 20, 10 }, gear.Select(t => t.level));
+        Assert.True(gear[0].woodAttack > 0 && gear[1].woodAttack > 0 && gear[2].defence > 0);
         Click("Canvas/UpFunction/FunctionBar_Role/Button (2)");
         Assert.Contains(P.heart1.nickName, TextAt("Canvas/Role/Skill/State"));
 
@@ -184,6 +254,7 @@ public class BagTests : PlayTest
         Assert.Equal("三级水攻石", P.E4hole[2].nickName);
         Assert.True(P.E4hole[2].use);
         Assert.Contains("属性宝石已经自动转换为门派主属性", Log);
+        Assert.True(P.equipmentlist[11].waterAttack > 0 && P.equipmentlist[11].woodAttack == 0);
     }
 
     [Fact]

@@ -4,21 +4,21 @@ using Xunit;
 
 public class GearTests : PlayTest
 {
-    /// <summary>A piece of the given slot, level and stars put in the bag as a chest reward is.</summary>
-    static Equipment Piece(int type, int level, int stars = 5)
-    {
-        Equipment e = new Equipment();
-        e.CreatEquipment(type, level, "GOD", stars, false);
-        K.AddEquipment(e, true);
-        return e;
-    }
-
     /// <summary>Wears the piece and opens it from the character screen, as the slot button does.</summary>
     static Equipment Wear(Equipment e)
     {
         K.UseEquipment(e, true);
         Click("Canvas/Role/State/EquipmentItem" + (int)e.madeType);
         return e;
+    }
+
+    static int Gems
+    {
+        get
+        {
+            Transform gems = At("Canvas/ShowObject/InlayEquipment/Gems").transform;
+            return Enumerable.Range(0, gems.childCount).Count(i => gems.GetChild(i).gameObject.activeSelf);
+        }
     }
 
     [Fact]
@@ -80,19 +80,24 @@ public class GearTests : PlayTest
     }
 
     [Fact]
-    public void AFailureAboveTenDropsALevelAndTheCharmSavesThePiece()
+    public void FailuresAboveTenDropALevelAndTheCharmsSaveThePiece()
     {
         P.level = 41;
-        P.AddGold(1000000);
+        P.gold = 1e9f;
         Equipment e = Wear(Piece(0, 0));
-        e.intensifyLevel = 10;
         UIManager.manager.Loadconfig.levelup["11"].intensifyRate = 0;
-        Bag("强化石", 1);
-        Bag("防爆符", 1);
-        Click("Canvas/ShowObject/Content/Make/Intensify");
-        Click("Canvas/ShowObject/IntensifyEquipment/Sure");
-        Assert.Equal(9, e.intensifyLevel);
+        Bag("强化石", 200);
+        Bag("防爆符", 200);
+        // Each failure at +10 has a one-in-ten roll to destroy: 200 tries miss it with odds 0.9^200.
+        for (int i = 0; i < 200; i++)
+        {
+            e.intensifyLevel = 10;
+            Click("Canvas/ShowObject/Content/Make/Intensify");
+            Click("Canvas/ShowObject/IntensifyEquipment/Sure");
+            Assert.Equal(9, e.intensifyLevel);
+        }
         Assert.Same(e, P.equipmentlist[0]);
+        Assert.InRange(Count("防爆符"), 100, 199);
     }
 
     [Fact]
@@ -103,8 +108,7 @@ public class GearTests : PlayTest
         Bag("三级攻击宝石", 3);
         Bag("三级体力宝石", 1);
         Click("Canvas/ShowObject/Content/Make/Inlay");
-        Transform gems = At("Canvas/ShowObject/InlayEquipment/Gems").transform;
-        Assert.Equal(1, Enumerable.Range(0, gems.childCount).Count(i => gems.GetChild(i).gameObject.activeSelf));
+        Assert.Equal(1, Gems);
         float attack = P.attack;
         Click("Canvas/ShowObject/InlayEquipment/Gems/Gems (0)");
         Assert.Equal("三级攻击宝石", P.E1hole[0].nickName);
@@ -119,6 +123,27 @@ public class GearTests : PlayTest
         Click("Canvas/ShowObject/InlayEquipment/Hole0");
         Assert.False(P.E1hole[0].use);
         Assert.Equal(2, Count("三级攻击宝石"));
+    }
+
+    [Fact]
+    public void SlotThreeTakesTheAttackGemsAndTheArtifactEveryGemButNoIntensify()
+    {
+        P.level = 29;
+        P.AddExp(1e6f);
+        Assert.Equal(30, P.equipmentlist[10].level);
+        Wear(Piece(3, 30));
+        Click("Canvas/ShowObject/Content/Make/Inlay");
+        Assert.Equal(2, Gems);
+
+        Click("Canvas/Role/State/EquipmentItem10");
+        Click("Canvas/ShowObject/Content/Make/Intensify");
+        Assert.Contains("特殊装备无法加工", Log);
+        Click("Canvas/ShowObject/Content/Make/Inlay");
+        Assert.Equal(4, Gems);
+        float attack = P.attack;
+        Click("Canvas/ShowObject/InlayEquipment/Gems/Gems (1)");
+        Assert.Equal("三级攻击宝石", P.E11hole[0].nickName);
+        Assert.Equal(attack + 60, P.attack, 1);
     }
 
     [Fact]
@@ -176,22 +201,53 @@ public class GearTests : PlayTest
     public void TransferNeedsItsMaterialsAndThenRebirths()
     {
         P.level = 59;
+        P.art = Art.XingXiu;
         Assert.False(P.Transfer());
         Assert.Equal(Rebirth.Zero, P.rb);
         Assert.Contains("突破至筑基", Log);
 
-        P.killcount = 20000;
-        P.killbosscount = 30;
+        P.AddKillCount(20000, false);
+        P.AddKillCount(30, true);
+        Assert.Equal(20000, Count("魂魄"));
+        Assert.Equal(30, Count("魔核"));
         Bag("小魔石", 50);
         Bag("强化石", 2);
         Bag("碎石头", 360);
+        P.CalculateBaseAttribute();
+        float attack = P.attack;
         Assert.True(P.Transfer());
         Assert.Equal(Rebirth.One, P.rb);
+        Assert.Equal(attack * 1.07f, P.attack, 1);
         Assert.True(P.heart2.use);
         Assert.Equal(0, Count("小魔石"));
         Assert.Equal(1, Count("强化石"));
         P.AddExp(1e9f);
         Assert.Equal(60, P.level);
+    }
+
+    [Fact]
+    public void ResetCardsRefillTheirOwnMapsAndTotalScoreKeepsTheBestFloors()
+    {
+        LogCopy copy = new LogCopy { maptype = 2, alreadyCount = 3 }, secret = new LogCopy { maptype = 3, alreadyCount = 1 };
+        LogCopy boss = new LogCopy { maptype = 4, birthtime = "2024-01-01" }, endless = new LogCopy { id = "5070095", maxFloor = 44 };
+        P.logCopy.AddRange(new[] { copy, secret, boss, endless, new LogCopy { id = "5070103", maxFloor = 3 }, new LogCopy { id = "5070105", maxFloor = 4 } });
+        Bag("副本重置卡");
+        Use("副本重置卡");
+        Assert.Equal(new[] { 0, 3, 1, 0 }, new[] { copy.alreadyCount, copy.limitCount, secret.alreadyCount, secret.limitCount });
+        Bag("秘境刷新卡");
+        Use("秘境刷新卡");
+        Assert.Equal(new[] { 0, 1 }, new[] { secret.alreadyCount, secret.limitCount });
+        Assert.NotNull(boss.birthtime);
+        Bag("BOSS刷新卡");
+        Use("BOSS刷新卡");
+        Assert.Null(boss.birthtime);
+
+        P.TotalScore();
+        Assert.Equal(45, P.endlessScore);
+        Assert.Equal(7, P.answerScore);
+        endless.maxFloor = 10;
+        P.TotalScore();
+        Assert.Equal(45, P.endlessScore);
     }
 
     [Fact]
