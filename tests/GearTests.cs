@@ -236,7 +236,7 @@ public class GearTests : PlayTest
         Assert.Equal(new[] { 0, 3, 1, 0 }, new[] { copy.alreadyCount, copy.limitCount, secret.alreadyCount, secret.limitCount });
         Bag("秘境刷新卡");
         Use("秘境刷新卡");
-        Assert.Equal(new[] { 0, 1 }, new[] { secret.alreadyCount, secret.limitCount });
+        Assert.Equal(new[] { 0, 3, 0, 1 }, new[] { copy.alreadyCount, copy.limitCount, secret.alreadyCount, secret.limitCount });
         Assert.NotNull(boss.birthtime);
         Bag("BOSS刷新卡");
         Use("BOSS刷新卡");

@@ -40,6 +40,7 @@ public class VipTests : PlayTest
         Assert.Contains("黄金礼包每日可领取", TextAt(Panel + "Text"));
         Assert.False(Get);
         Click(Panel + "Gem");
+        Assert.Contains("钻石礼包每日可领取", TextAt(Panel + "Text"));
         Click(Panel + "VIPViewUp");
         Assert.Contains("钻石礼包每日可领取", TextAt(Panel + "Text"));
         Click(Panel + "VIPViewDown");
