@@ -1,6 +1,6 @@
 // The host's start: loads a scene (Loading unless another is named), runs frames and reads commands from standard
 // input, one a line: click PATH, type PATH TEXT, key NAME, call PATH Component.Method [args], wait SECONDS,
-// show [PATH], quit. PATH is an object's path from the scene root, e.g. Canvas/TopPanel/SettingPanel/Exit;
+// show [PATH] (the texts of Texts and InputFields), quit. PATH is an object's path from the scene root, e.g. Canvas/TopPanel/SettingPanel/Exit;
 // Component.field.Method calls a method of what a component holds, e.g. `call Canvas/Fight StartBattle.player.AddExp 500`.
 using System;
 using System.Collections.Generic;
@@ -18,6 +18,8 @@ public static class Program
     public static int Main(string[] args)
     {
         Scenes.Setup(args.Length > 1 ? args[1] : "save");
+        // CCDK keeps its records in this folder, taken relative to the working folder.
+        System.IO.Directory.CreateDirectory("F:/MainGodSp2018/MainGodSp/Assets/WebPlayerTemplates/XML");
         Application.quitting += () => quit = true;
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "Loading");
         EngineLoop.Run(1);
@@ -119,6 +121,8 @@ public static class Program
 
     private static void Call(GameObject go, string text)
     {
+        // The loading scene waits on the signature check; nothing may go past it from here.
+        if (UnityEngine.Object.FindObjectOfType<Loading>() != null) throw new InvalidOperationException("the loading scene stops at the signature check");
         var words = text.Split(' ');
         var target = words[0].Split('.');
         object component = go.GetComponents<MonoBehaviour>().First(c => c.GetType().Name == target[0]);
@@ -151,8 +155,8 @@ public static class Program
     private static void Print(GameObject go, string path)
     {
         if (!go.activeSelf) return;
-        var text = go.GetComponents<Text>().FirstOrDefault();
-        if (text != null && text.text.Length > 0) Console.WriteLine(path + ": " + text.text);
+        var text = go.GetComponents<Text>().Select(t => t.text).Concat(go.GetComponents<InputField>().Select(t => t.text)).FirstOrDefault();
+        if (!string.IsNullOrEmpty(text)) Console.WriteLine(path + ": " + text);
         foreach (var child in Children(go)) Print(child, path + "/" + child.name);
     }
 

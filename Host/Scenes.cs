@@ -17,8 +17,6 @@ public static class Scenes
         Application.persistentDataPath = Path.GetFullPath(saveFolder);
         Application.dataPath = Path.Combine(Application.persistentDataPath, "Data");
         Directory.CreateDirectory(Application.dataPath + "!/assets/");
-        // CCDK keeps its records in this folder, taken relative to the working folder.
-        Directory.CreateDirectory("F:/MainGodSp2018/MainGodSp/Assets/WebPlayerTemplates/XML");
         BmobServer.dataFile = Path.Combine(Application.persistentDataPath, "bmob.json");
         if (timeUrl == null) timeUrl = TimeServer.Start();
         SceneManager.Register("Loading", BuildLoading);
@@ -53,6 +51,9 @@ public static class Scenes
         t.Find("Fixed").gameObject.AddComponent<Fixed>();
         t.Find("Role/Achievement").gameObject.AddComponent<Achievement>();
         t.Find("BOSS").gameObject.AddComponent<BOSS>();
+        t.Find("Role/Icon").gameObject.AddComponent<ChangeIcon>();
+        t.Find("UpFunction").gameObject.AddComponent<StartUpDown>();
+        t.Find("Tasks").gameObject.AddComponent<Tasks>();
         t.Find("CCDK").gameObject.AddComponent<CCDK>();
         t.Find("Download").gameObject.AddComponent<Download>();
         var chat = t.Find("Chat").gameObject.AddComponent<TTest>();

@@ -6,8 +6,6 @@ namespace NBC.Sample
     [AttributeUsage(AttributeTargets.Field)]
     public class HighlightTextAttribute : Attribute
     {
-        public readonly string label;
-
-        public HighlightTextAttribute(string label) { this.label = label; }
+        public HighlightTextAttribute(string label) { }
     }
 }

@@ -116,6 +116,14 @@ public class AccountTests : GameTest
         EngineLoop.Run(3);
         Assert.True(At("Canvas/Notice").activeSelf);
         Assert.Equal(Server("ALL3").notice, TextAt("Canvas/Notice/Text"));
+        Click("Canvas/Notice/AboutGame");
+        Assert.Contains(Tips(), t => t.StartsWith("作者：") && t.Contains("当前版本：1.0.0"));
+        var console = Console.Out;
+        var output = new System.IO.StringWriter();
+        Console.SetOut(output);
+        Click("Canvas/Notice/AddGroup");
+        Console.SetOut(console);
+        Assert.StartsWith("OpenURL: https://group.example/?k=group", output.ToString());
         Assert.Empty(EngineLoop.exceptions);
     }
 

@@ -165,12 +165,11 @@ public class MainSceneTests : GameTest
     public void ComponentsWithLittleBodyAttachAndRun()
     {
         Load("Main");
-        var go = At("Canvas");
-        go.AddComponent<ChangeIcon>();
-        go.AddComponent<StartUpDown>();
-        go.AddComponent<Tasks>();
-        new ExceptionTest();
-        EngineLoop.Run(1);
+        Assert.NotNull(At("Canvas/Role/Icon").GetComponent<ChangeIcon>());
+        Assert.NotNull(At("Canvas/UpFunction").GetComponent<StartUpDown>());
+        Assert.NotNull(At("Canvas/Tasks").GetComponent<Tasks>());
+        Assert.NotNull(At("Canvas/BOSS").GetComponent<BOSS>());
+        Assert.False(At("Canvas/Role/Achievement").activeSelf);
         At("Canvas/Role/Achievement").GetComponent<Achievement>().ShowAchievement(1);
         Assert.Contains("正在开发中", Tips());
         Assert.Empty(EngineLoop.exceptions);

@@ -24,16 +24,9 @@ namespace cn.bmob.response
         public List<T> results { get; set; } = new List<T>();
     }
 
-    public class UpdateCallbackData
-    {
-        public string updatedAt { get; set; }
-    }
+    public class UpdateCallbackData { }
 
-    public class UploadCallbackData
-    {
-        public string filename { get; set; }
-        public string url { get; set; }
-    }
+    public class UploadCallbackData { }
 }
 
 namespace cn.bmob.io
@@ -157,7 +150,8 @@ namespace cn.bmob.api
             {
                 var output = new BmobOutput();
                 data.write(output, false);
-                return new UpdateCallbackData { updatedAt = BmobServer.UpdateUser(objectId, sessionToken, output.row) };
+                BmobServer.UpdateUser(objectId, sessionToken, output.row);
+                return new UpdateCallbackData();
             });
         }
 
@@ -176,7 +170,8 @@ namespace cn.bmob.api
             Call(callback, () =>
             {
                 var name = System.IO.Path.GetFileName(localPath);
-                return new UploadCallbackData { filename = name, url = BmobServer.Upload(name, System.IO.File.ReadAllBytes(localPath)) };
+                BmobServer.Upload(name, System.IO.File.ReadAllBytes(localPath));
+                return new UploadCallbackData();
             });
         }
 

@@ -97,7 +97,7 @@ namespace cn.bmob.api
             return Public(row);
         }
 
-        internal static string UpdateUser(string objectId, string sessionToken, Dictionary<string, object> columns)
+        internal static void UpdateUser(string objectId, string sessionToken, Dictionary<string, object> columns)
         {
             var store = Load();
             var row = Users(store).FirstOrDefault(u => Get(u, "objectId") == objectId);
@@ -113,10 +113,8 @@ namespace cn.bmob.api
             {
                 row[c.Key] = c.Value;
             }
-            var now = DateTime.Now.ToString(TimeFormat);
-            row["updatedAt"] = now;
+            row["updatedAt"] = DateTime.Now.ToString(TimeFormat);
             Save(store);
-            return now;
         }
 
         internal static List<Dictionary<string, object>> Find(string table, Dictionary<string, object> where)
@@ -128,13 +126,12 @@ namespace cn.bmob.api
                 .Select(r => Public(r).Where(c => c.Key != "sessionToken").ToDictionary(c => c.Key, c => c.Value)).ToList();
         }
 
-        internal static string Upload(string name, byte[] content)
+        internal static void Upload(string name, byte[] content)
         {
             var store = Load();
             var key = NewId() + "/" + name;
             store.files[key] = Convert.ToBase64String(content);
             Save(store);
-            return "bmob-file://" + key;
         }
 
         /// <summary>A row as the server sends it: without the password.</summary>
