@@ -1,3 +1,4 @@
+// 每日日志BuyLog：一次签到一条，记录当天的收支与使用统计。
 using System;
 using System.Collections.Generic;
 

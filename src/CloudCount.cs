@@ -1,3 +1,4 @@
+// 云存档次数CloudCount，以JSON存放在玩家账号的readCloud里。
 using System;
 
 /// <summary>

@@ -1,3 +1,4 @@
+// 数据加密EncryptionCode：存档、CDK、账号名与排行榜文字的加密和解密。
 using System;
 using System.Security.Cryptography;
 using System.Text;

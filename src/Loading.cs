@@ -1,3 +1,4 @@
+// 加载界面Loading：版本检测通过后显示进度并进入主场景。
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;

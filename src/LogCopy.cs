@@ -1,3 +1,4 @@
+// 副本记录LogCopy：每张地图或副本的次数与层数。
 using System;
 
 /// <summary>

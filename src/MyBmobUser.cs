@@ -1,3 +1,4 @@
+// 服务器用户表MyBmobUser：游戏在Bmob用户表里用到的各列。
 using cn.bmob.io;
 
 /// <summary>
