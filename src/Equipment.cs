@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Random = UnityEngine.Random;
 
 /// <summary>
-/// madeType 既是部位也是身上的槽位：0-3 攻击装备（3 的基础属性是命中和闪避），4-7 防御装备，8-11 时装、坐骑、法宝、暗器。
+/// madeType 既是部位也是身上的槽位：0-2 攻击装备，3 特殊装备，4-7 防御装备，8-11 时装、坐骑、法宝、暗器。
 /// 普通装备的基础属性记在 base* 里，强化和刻铭按它算出 intensify*（详情里的“基础”行）；其余属性是附加属性，
 /// 不受强化和刻铭影响。
 /// </summary>
@@ -41,7 +41,7 @@ public class Equipment : BaseItem
     }
 
     /// <summary>
-    /// 按部位分配基础值：0-2 全是基础攻击，3 分为命中和闪避，防御装备分为防御和生命；
+    /// 按部位分配基础值：攻击装备全是基础攻击，特殊装备分为命中和闪避，防御装备分为防御和生命；
     /// 附加属性的条数为 (星数 + 1) / 2，每条按等级取值。
     /// </summary>
     void Build(int type, int lv, float value, int mat, bool god)
@@ -77,7 +77,7 @@ public class Equipment : BaseItem
     }
 
     /// <summary>
-    /// 一条附加属性：攻击装备在五行攻击、攻击、命中、暴击里取，防御装备在五行防御、防御、闪避、血上限里取，
+    /// 一条附加属性：攻击和特殊装备在五行攻击、攻击、命中、暴击里取，防御装备在五行防御、防御、闪避、血上限里取，
     /// 两者都可能得到一项属性点。
     /// </summary>
     void AddExtra(float v)
@@ -353,7 +353,7 @@ public class Equipment : BaseItem
     bool Fits(int kind)
     {
         if (kind == 0) return false;
-        if (madeType <= 3) return kind == 2 || kind == 4 || kind == 5 || kind == 7 || kind == 8;
+        if (madeType <= 2) return kind == 2 || kind == 4 || kind == 5 || kind == 7 || kind == 8;
         if (madeType >= 4 && madeType <= 7) return kind == 1 || kind == 3 || kind == 6 || kind == 9 || kind == 10;
         return true;
     }
@@ -388,7 +388,7 @@ public class Equipment : BaseItem
     }
 
     /// <summary>
-    /// 三个面板共同的前提：locked 为真时提示 tip；special 为真时（强化和刻铭）特殊装备没有基础属性不能加工。
+    /// 三个面板共同的前提：locked 为真时提示 tip；special 为真时（强化和刻铭）8-11 的特殊装备没有基础属性不能加工。
     /// </summary>
     bool CanMake(bool locked, string tip, bool special = true)
     {

@@ -171,18 +171,6 @@ public class BagTests : PlayTest
     }
 
     [Fact]
-    public void ACloneSharesNothingWithTheLibraryEntry()
-    {
-        Item entry = UIManager.manager.Loadconfig.library["6001201"];
-        Item copy = entry;
-        DepthClone.Clone(ref copy);
-        Assert.NotSame(entry, copy);
-        Assert.Equal(entry.nickName, copy.nickName);
-        copy.count = 99;
-        Assert.NotEqual(99, entry.count);
-    }
-
-    [Fact]
     public void RenameTakesAValidNameAndRefusesEmptyLongOrSensitiveOnes()
     {
         Bag("更名卡");

@@ -2,6 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
+/// <summary>Gear (wear, intensify, inlay, inscription, selling, bag clearing) and progression (exp, rebirth, VIP, strengthening).</summary>
 public class GearTests : PlayTest
 {
     /// <summary>Wears the piece and opens it from the character screen, as the slot button does.</summary>
@@ -126,14 +127,17 @@ public class GearTests : PlayTest
     }
 
     [Fact]
-    public void SlotThreeTakesTheAttackGemsAndTheArtifactEveryGemButNoIntensify()
+    public void SpecialGearTakesEveryGemAndTheArtifactNoIntensify()
     {
         P.level = 29;
         P.AddExp(1e6f);
         Assert.Equal(30, P.equipmentlist[10].level);
-        Wear(Piece(3, 30));
+        Wear(Piece(0, 30));
         Click("Canvas/ShowObject/Content/Make/Inlay");
         Assert.Equal(2, Gems);
+        Wear(Piece(3, 30));
+        Click("Canvas/ShowObject/Content/Make/Inlay");
+        Assert.Equal(4, Gems);
 
         Click("Canvas/Role/State/EquipmentItem10");
         Click("Canvas/ShowObject/Content/Make/Intensify");

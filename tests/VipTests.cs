@@ -1,6 +1,7 @@
 using UnityEngine;
 using Xunit;
 
+/// <summary>The VIP gift pages on the Blessing page and the claim.</summary>
 public class VipTests : PlayTest
 {
     const string Panel = "Canvas/Role/Blessing/VIPViewPanel/";
