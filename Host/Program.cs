@@ -1,6 +1,7 @@
 // The host's start: loads a scene (Loading unless another is named), runs frames and reads commands from standard
 // input, one a line: click PATH, type PATH TEXT, key NAME, call PATH Component.Method [args], wait SECONDS,
-// show [PATH] (the texts of Texts and InputFields), quit. PATH is an object's path from the scene root, e.g. Canvas/TopPanel/SettingPanel/Exit;
+// show [PATH] (the texts of Texts and InputFields), quit. PATH is an object's path from the scene root, e.g. Canvas/TopPanel/SettingPanel/Exit,
+// where NAME#N is the N-th of the same-named children;
 // Component.field.Method calls a method of what a component holds, e.g. `call Canvas/Fight StartBattle.player.AddExp 500`.
 using System;
 using System.Collections.Generic;
@@ -77,6 +78,8 @@ public static class Program
     /// <summary>Selects the object, as the event system does on a click, and invokes its button's listeners.</summary>
     public static void Click(GameObject go)
     {
+        // Outside the editor GoldFinger removes itself, and with it the only way to its panel.
+        if (Path(go).StartsWith("Canvas/GoldFinger/") && UnityEngine.Object.FindObjectOfType<GoldFinger>() == null) throw new InvalidOperationException("the cheat panel is gone");
         EventSystem.current.SetSelectedGameObject(go);
         go.GetComponent<Button>().onClick.Invoke();
     }
@@ -97,14 +100,18 @@ public static class Program
         throw new ArgumentException("no object at " + text);
     }
 
-    /// <summary>Walks existing objects only, active or not.</summary>
+    /// <summary>Walks existing objects only, active or not; NAME#N is the N-th child of that name.</summary>
     private static GameObject Lookup(string path)
     {
         var parts = path.Trim('/').Split('/');
         var go = Roots().FirstOrDefault(r => r.name == parts[0]);
         for (int i = 1; i < parts.Length && go != null; i++)
         {
-            go = Children(go).FirstOrDefault(c => c.name == parts[i]);
+            var name = parts[i];
+            int hash = name.LastIndexOf('#'), n;
+            if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out n)) n = 1;
+            else name = name.Substring(0, hash);
+            go = Children(go).Where(c => c.name == name).Skip(n - 1).FirstOrDefault();
         }
         return go;
     }

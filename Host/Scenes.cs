@@ -44,6 +44,8 @@ public static class Scenes
         canvas.AddComponent<GoldFinger>();
         t.Find("Article").gameObject.AddComponent<Knapsack>();
         t.Find("Shop").gameObject.AddComponent<Shop>();
+        // The sub-type buttons that Shop.SelectType fills, as many as its longest list.
+        for (int i = 0; i < 4; i++) t.Find("Shop/Type").GetChild(i).GetComponent<Button>();
         t.Find("TopPanel/SettingPanel").gameObject.AddComponent<Setting>();
         t.Find("TopPanel/RankingPanel").gameObject.AddComponent<Ranking>();
         t.Find("Fight").gameObject.AddComponent<StartBattle>();
@@ -55,6 +57,11 @@ public static class Scenes
         t.Find("UpFunction").gameObject.AddComponent<StartUpDown>();
         t.Find("Tasks").gameObject.AddComponent<Tasks>();
         t.Find("CCDK").gameObject.AddComponent<CCDK>();
+        // The fields that a user fills before the code first reads them.
+        foreach (var field in new[] { "CCDK/goldVip", "CCDK/gemVip", "CCDK/ShowCDK", "CCDK/Log", "CCDK/rmbRate", "GoldFinger/InputField" })
+        {
+            t.Find(field).GetComponent<InputField>();
+        }
         t.Find("Download").gameObject.AddComponent<Download>();
         var chat = t.Find("Chat").gameObject.AddComponent<TTest>();
         chat.username = "我";

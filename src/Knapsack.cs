@@ -694,8 +694,7 @@ public class Knapsack : MonoBehaviour
         }
         else
         {
-            // This reads UIManager's own itemstate, not the itemstate argument.
-            if (!item.use && UIManager.manager.itemstate == ItemState.Knapsack)
+            if (!item.use && itemstate == ItemState.Knapsack)
             {
                 btype = 1;
             }

@@ -16,7 +16,6 @@ public class UIManager : MonoBehaviour
     public Transform tran;
     public Knapsack knapsack;
     public Ranking ranklist;
-    public ItemState itemstate;
     public LoadConfig Loadconfig;
 
     private void Awake()

@@ -269,5 +269,25 @@ public class BagTests : PlayTest
         Click("Canvas/ShowObject/Content/Use");
         Assert.Contains("背包已经达到上限无法购买", Log);
         Assert.Equal(2, Count(item.nickName));
+
+        P.log.maxItemBagCount = 100;
+        P.AddYB(10000);
+        Click("Canvas/UpFunction/FunctionBar_Shop/Gemstone");
+        Click("Canvas/Shop/Viewport/Content/KnapsackItem(Clone)#2");
+        Item gem = UIManager.manager.GetItem(TextAt("Canvas/ShowObject/Content/Image/Text").Split('>')[1].Split('<')[0], 0);
+        Assert.Contains(">" + gem.nickName + "<", shop.poolShop[1].transform.Find("Text").GetComponent<Text>().text);
+        Assert.False(gem.use);
+        Assert.True(At("Canvas/ShowObject/Content/Use").activeSelf);
+        Type("Canvas/ShowObject/Content/InputField", "1");
+        Click("Canvas/ShowObject/Content/Use");
+        Assert.Equal(11000 - gem.YBprice, P.YB);
+        Assert.Equal(1, Count(gem.nickName));
+
+        Click("Canvas/UpFunction/FunctionBar_Shop/Prop");
+        Assert.Equal("宝石加工", TextAt("Canvas/Shop/Type/Type (1)"));
+        Click("Canvas/Shop/Type/Type (1)");
+        var listed = UIManager.manager.Loadconfig.library.Values.Where(t => t.madeType == 22 && t.getInShop != -1).ToList();
+        Assert.Equal(listed.Count, shop.poolShop.Count(t => t.activeSelf));
+        Assert.All(shop.poolShop.Where(t => t.activeSelf), t => Assert.Contains(listed, i => t.transform.Find("Text").GetComponent<Text>().text.Contains(">" + i.nickName + "<")));
     }
 }

@@ -81,12 +81,18 @@ public class CdkTests : GameTest, IDisposable
     [Fact]
     public void ARecordedAndUploadedCodeIsRedeemedOnceByItsPlayer()
     {
+        Program.Execute("type Canvas/CCDK/goldVip 1");
         string code = Record(StartBattle.player.id);
+        Person record = Tool.QueryObjectID(StartBattle.player.id)[0];
+        Assert.Equal(1, record.GoldCard);
+        Assert.EndsWith("+6001350-1", record.reward);
         Click("Canvas/CCDK/SureCDK");
         Assert.Contains("生成CDK成功", Tips());
         Redeem(code);
         Assert.Equal(40, Count("VIP积分卡"));
-        Assert.Equal(17, Count("10000元宝"));
+        // The card's 30 leaves no 元宝 score beyond the one every recharge gets.
+        Assert.Equal(1, Count("10000元宝"));
+        Assert.Equal(1, Count("黄金月卡"));
         Redeem(code);
         Assert.Contains("已经使用过了哦", Log);
         Assert.Equal(40, Count("VIP积分卡"));

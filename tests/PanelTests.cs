@@ -48,6 +48,9 @@ public class PanelTests : GameTest
     {
         Load("Main");
         Assert.Null(At("Canvas").GetComponent<GoldFinger>());
+        float yb = P.YB;
+        Assert.Throws<InvalidOperationException>(() => Click("Canvas/GoldFinger/GameObject/GameObject (4)"));
+        Assert.Equal(yb, P.YB);
 
         Application.platform = RuntimePlatform.WindowsEditor;
         Load("Main");
@@ -58,7 +61,7 @@ public class PanelTests : GameTest
         Assert.True(At("Canvas/GoldFinger").activeSelf);
 
         const string button = "Canvas/GoldFinger/GameObject/GameObject (";
-        var input = UIManager.manager.tran.Find("GoldFinger/InputField").GetComponent<InputField>();
+        var input = At("Canvas/GoldFinger/InputField").GetComponent<InputField>();
         input.text = "6001221\r\n";
         Click(button + "15)");
         Assert.Equal(1, Bag.itemList.Find(t => t.id == "6001221").count);
