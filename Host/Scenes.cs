@@ -15,8 +15,6 @@ public static class Scenes
     public static void Setup(string saveFolder)
     {
         Application.persistentDataPath = Path.GetFullPath(saveFolder);
-        Application.dataPath = Path.Combine(Application.persistentDataPath, "Data");
-        Directory.CreateDirectory(Application.dataPath + "!/assets/");
         BmobServer.dataFile = Path.Combine(Application.persistentDataPath, "bmob.json");
         if (timeUrl == null) timeUrl = TimeServer.Start();
         SceneManager.Register("Loading", BuildLoading);

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using DG.Tweening;
 /// <summary>
@@ -55,8 +56,7 @@ public class BasePlayer : BaseRole
     public Heart heart9 = new Heart(9);
     public Skill[] skill = new Skill[5];
     /// <summary>
-    /// Thirteen slots but only twelve socket lists; holelist has no entry for index 12, so gear of
-    /// level 30 or more in the last slot would index past holelist's end.
+    /// Thirteen slots but only twelve socket lists; gear in the last slot has no gem sockets.
     /// </summary>
     public Equipment[] equipmentlist ={
     new Equipment(),
@@ -224,9 +224,9 @@ public class BasePlayer : BaseRole
             this.fireDefence += temp.fireDefence;
             this.earthDefence += temp.earthDefence;
             this.critTime += temp.critTime;
-            this.hpAbsorb += this.hpAbsorb;
+            this.hpAbsorb += temp.hpAbsorb;
             //30级以上的物品加宝石加成
-            if (temp.level >= 30)
+            if (temp.level >= 30 && i < this.holelist.Count)
             {
                 Item gemTemp = this.holelist[i][0];
                 if (gemTemp != null && gemTemp.use == true)
@@ -269,13 +269,13 @@ public class BasePlayer : BaseRole
 
         // Base stat = skill factor × class factor × points; e.g. heart4 level 20 with factor 2 and
         // 100 strength gives 1.2 × 2 × 100 = 240 attack.
-        this.baseAttack = (1 + heart4.currentLevel * 0.01f) * float.Parse(s[10]) * this.strongPoint;
-        this.baseHp = (1 + heart6.currentLevel * 0.01f) * float.Parse(s[12]) * this.healthPoint;
-        this.baseDefence = (1 + heart5.currentLevel * 0.01f) * float.Parse(s[11]) * this.staminaPoint;
-        this.baseHitrate = float.Parse(s[13]) * this.bodyPoint;
-        this.baseDodge = float.Parse(s[14]) * this.bodyPoint;
-        this.baseCrit = float.Parse(s[15]) * this.bodyPoint;
-        this.baseCritRisistance = float.Parse(s[16]) * this.bodyPoint;
+        this.baseAttack = (1 + heart4.currentLevel * 0.01f) * float.Parse(s[10], CultureInfo.InvariantCulture) * this.strongPoint;
+        this.baseHp = (1 + heart6.currentLevel * 0.01f) * float.Parse(s[12], CultureInfo.InvariantCulture) * this.healthPoint;
+        this.baseDefence = (1 + heart5.currentLevel * 0.01f) * float.Parse(s[11], CultureInfo.InvariantCulture) * this.staminaPoint;
+        this.baseHitrate = float.Parse(s[13], CultureInfo.InvariantCulture) * this.bodyPoint;
+        this.baseDodge = float.Parse(s[14], CultureInfo.InvariantCulture) * this.bodyPoint;
+        this.baseCrit = float.Parse(s[15], CultureInfo.InvariantCulture) * this.bodyPoint;
+        this.baseCritRisistance = float.Parse(s[16], CultureInfo.InvariantCulture) * this.bodyPoint;
 
         // Totals use += because gems may already have added to attack, defence, hp and the others
         // during the gear loop.

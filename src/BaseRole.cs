@@ -79,8 +79,7 @@ public class BaseRole : BaseItem
 	 
 	public  string GetStrengthenCount(){
 		string count  = String.Empty;
-		// No value can be both at least 2 and below 1, so this always returns an empty string.
-		if(this.strengthenCount >=2 && this.strengthenCount <1){
+		if(this.strengthenCount >=2){
 			count="+"+this.strengthenCount.ToString("");
 		}
 		return count;

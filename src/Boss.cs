@@ -9,7 +9,7 @@ public class BOSS : MonoBehaviour {
 		
 		string sign1 = PlayerPrefs.GetString("BOSSINFO");
 
-		if (string.IsNullOrEmpty( string.Empty))
+		if (string.IsNullOrEmpty( sign1))
 		{
 
 

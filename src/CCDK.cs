@@ -448,41 +448,40 @@ public class CCDK : MonoBehaviour
             rmb += listnp.Sum(t => t.rmb);
         }
         float ra = 1.1f;
-        // Exact boundary totals (100, 200, 500, ... 3000), totals of 0 or less, and totals of
-        // 100000 or more match no branch and keep 1.1.
+        // Each tier includes its lower bound; totals of 0 or less match no branch and keep 1.1.
         if (rmb > 0 && rmb < 100)
         {
             ra = 1.1f;
         }
-        else if (rmb > 100 && rmb < 200)
+        else if (rmb >= 100 && rmb < 200)
         {
             ra = 1.2f;
         }
-        else if (rmb > 200 && rmb < 500)
+        else if (rmb >= 200 && rmb < 500)
         {
             ra = 1.3f;
         }
-        else if (rmb > 500 && rmb < 1000)
+        else if (rmb >= 500 && rmb < 1000)
         {
             ra = 1.5f;
         }
-        else if (rmb > 1000 && rmb < 1500)
+        else if (rmb >= 1000 && rmb < 1500)
         {
             ra = 1.7f;
         }
-        else if (rmb > 1500 && rmb < 2000)
+        else if (rmb >= 1500 && rmb < 2000)
         {
             ra = 1.8f;
         }
-        else if (rmb > 2000 && rmb < 2500)
+        else if (rmb >= 2000 && rmb < 2500)
         {
             ra = 1.9f;
         }
-        else if (rmb > 2500 && rmb < 3000)
+        else if (rmb >= 2500 && rmb < 3000)
         {
             ra = 2;
         }
-        else if (rmb > 3000 && rmb < 100000)
+        else if (rmb >= 3000)
         {
             // Integer division makes the rate step every full 1000. For a total of 5500: 2.07 + 2
             // * 0.07 = 2.21.
@@ -651,6 +650,7 @@ public class CCDK : MonoBehaviour
         TextEditor textEditor = new TextEditor();
         textEditor.text = json;
         textEditor.SelectAll(); 
+        textEditor.Copy();
         UpdateServer(json);
     }
     private void UpdateServer(string json = null)

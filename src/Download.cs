@@ -9,7 +9,7 @@ public class Download : MonoBehaviour {
 	private string path;
 	// Use this for initialization
 	void Start () {
-		path = Application.dataPath +"!/assets/";
+		path = Application.persistentDataPath;
 		this.GetComponent<Button>().onClick.AddListener(()=> {
 			CreateFile("BBB.text","sdf");
 

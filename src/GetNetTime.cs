@@ -50,7 +50,7 @@ public class GetNetTime : MonoBehaviour
         DateTime dt = GetTime(str);
         if (dt.Year < 2018)
         {
-            dt.AddYears(2233);
+            dt = dt.AddYears(2233);
         }
         return dt;
     }
@@ -293,6 +293,10 @@ public class GetNetTime : MonoBehaviour
         {
             StartBattle.player.cardlv = false;
             HelloBmob.manager.ShowRollTip("黄金月卡已经到期");
+            if (StartBattle.player.cardLV == false)
+            {
+                UIManager.manager.SaveGame(true, true);
+            }
             yield break;
         }
        
@@ -333,6 +337,7 @@ public class GetNetTime : MonoBehaviour
         {
             StartBattle.player.cardLV = false;
             HelloBmob.manager.ShowRollTip("钻石月卡已经到期");
+            UIManager.manager.SaveGame(true, true);
             yield break;
         }
 

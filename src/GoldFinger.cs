@@ -44,7 +44,7 @@ public class GoldFinger : MonoBehaviour
         });
         transform.Find("GoldFinger/GameObject").GetChild(4).GetComponent<Button>().onClick.AddListener(() =>
         {
-            player.AddYB(25000000);
+            StartBattle.player.AddYB(25000000);
             Debug.Log("log");
         });
         transform.Find("GoldFinger/GameObject").GetChild(5).GetComponent<Button>().onClick.AddListener(() =>
@@ -215,7 +215,7 @@ public class GoldFinger : MonoBehaviour
     void AddAnyProp(string id)
     {
         // Strips pasted line breaks so the id can match.
-        id=id.Replace("\r\n", string.Empty);
+        id=id.Replace("\r\n", string.Empty).Replace("\n", string.Empty);
         Item item = UIManager.manager.GetItem(id, 1);
         string s=string.Empty;
         // A null item means the id is unknown; either outcome is logged.

@@ -326,7 +326,7 @@ public class HelloBmob : MonoBehaviour
                         break;
                 }
 
-                var p = Regex.Split(str, "PPP", RegexOptions.IgnoreCase);
+                var p = Regex.Split(str, "(?<=})PPP", RegexOptions.IgnoreCase);
                 int lenght = p.Length > maxRANK ? maxRANK : p.Length;
                 if (lenght < 90)
                 {
@@ -706,7 +706,8 @@ public class HelloBmob : MonoBehaviour
     {
         for (var i = 0; i < filepath.Length; i++)
         {
-            Bmob.FileUpload(filepath[i], (resp, exception) =>
+            var file = filepath[i];
+            Bmob.FileUpload(file, (resp, exception) =>
             {
                 if (exception != null)
                 {
@@ -718,7 +719,7 @@ public class HelloBmob : MonoBehaviour
                     return;
                 }
 
-                print("上传请求发送成功！" + filepath);
+                print("上传请求发送成功！" + file);
             });
         }
     }
@@ -770,7 +771,8 @@ public class HelloBmob : MonoBehaviour
         }
 
         go = Instantiate(showtip, canvas);
-        go.GetComponent<Button>().onClick.AddListener(() => { Destroy(go); });
+        var dialog = go;
+        go.GetComponent<Button>().onClick.AddListener(() => { Destroy(dialog); });
         go.transform.Find("Image/Text").GetComponent<Text>().text = content;
         go.SetActive(true);
     }
@@ -871,6 +873,7 @@ public class HelloBmob : MonoBehaviour
             {
                 li.RemoveAt(0);
             }
+            result = string.Concat(li);
         }
         
         
@@ -1088,7 +1091,7 @@ public class HelloBmob : MonoBehaviour
 
             var reward = rlist.FirstOrDefault(t => t.rewardid == cdk);
             var NowTime = Camera.main.GetComponent<GetNetTime>().GetNetworkTime();
-            var t0 = Convert.ToDateTime(reward.endtime);
+            var t0 = reward == null ? NowTime : Convert.ToDateTime(reward.endtime);
 
             if (NowTime > t0)
             {
@@ -1255,9 +1258,9 @@ public class HelloBmob : MonoBehaviour
                 {
                     var rp = new RankPlayer(StartBattle.player);
 
-                    resp.readCloud = JsonUtility.ToJson(rp) + "#######" + JsonUtility.ToJson(rp) + "#######" +
+                    resp.readCloud = EncryptionCode.EncryptionRank(JsonUtility.ToJson(rp) + "#######" + JsonUtility.ToJson(rp) + "#######" +
                                      JsonUtility.ToJson(rp) + "#######" + JsonUtility.ToJson(rp) + "#######" +
-                                     JsonUtility.ToJson(rp);
+                                     JsonUtility.ToJson(rp));
                 }
                 else
                 {
@@ -1331,7 +1334,7 @@ public class HelloBmob : MonoBehaviour
         }
 
 
-        var p = Regex.Split(json, "PPP", RegexOptions.IgnoreCase);
+        var p = Regex.Split(json, "(?<=})PPP", RegexOptions.IgnoreCase);
         var lenght = p.Length > maxRANK ? maxRANK : p.Length;
         for (var i = 0; i < lenght; i++)
         {
@@ -1349,23 +1352,23 @@ public class HelloBmob : MonoBehaviour
         {
             case RankType.RankLevel:
                 list = list.OrderBy(t => t.level).ToList();
-                lastValue = list[0].level;
+                lastValue = list.Count > 0 ? list[0].level : 0;
                 break;
             case RankType.RankCe:
                 list = list.OrderBy(t => t.ce).ToList();
-                lastValue = list[0].ce;
+                lastValue = list.Count > 0 ? list[0].ce : 0;
                 break;
             case RankType.RankAnswer:
                 list = list.OrderBy(t => t.answerScore).ToList();
-                lastValue = list[0].answerScore;
+                lastValue = list.Count > 0 ? list[0].answerScore : 0;
                 break;
             case RankType.RankPVP:
                 list = list.OrderBy(t => t.pvpScore).ToList();
-                lastValue = list[0].pvpScore;
+                lastValue = list.Count > 0 ? list[0].pvpScore : 0;
                 break;
             case RankType.RankEndless:
                 list = list.OrderBy(t => t.endlessScore).ToList();
-                lastValue = list[0].endlessScore;
+                lastValue = list.Count > 0 ? list[0].endlessScore : 0;
                 break;
         }
 

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Events;
@@ -191,14 +192,14 @@ public class Increment
         }
         // Each bar divides the config value by a fixed maximum; a value of 9 here gives a fill of
         // 0.5. Values above the maximum are clamped to 1 by Image.fillAmount.
-        UIManager.manager.tran.Find("SelectArt/GameObject/MapProgress (1)/Image").GetComponent<Image>().fillAmount = float.Parse(strRow[10]) / 18;
-        UIManager.manager.tran.Find("SelectArt/GameObject/MapProgress (2)/Image").GetComponent<Image>().fillAmount = float.Parse(strRow[11]) / 17;
-        UIManager.manager.tran.Find("SelectArt/GameObject/MapProgress (3)/Image").GetComponent<Image>().fillAmount = float.Parse(strRow[12]) / 80;
-        UIManager.manager.tran.Find("SelectArt/GameObject/MapProgress (4)/Image").GetComponent<Image>().fillAmount = float.Parse(strRow[13]) / 17;
-        UIManager.manager.tran.Find("SelectArt/GameObject/MapProgress (5)/Image").GetComponent<Image>().fillAmount = float.Parse(strRow[14]) / 6;
+        UIManager.manager.tran.Find("SelectArt/GameObject/MapProgress (1)/Image").GetComponent<Image>().fillAmount = float.Parse(strRow[10], CultureInfo.InvariantCulture) / 18;
+        UIManager.manager.tran.Find("SelectArt/GameObject/MapProgress (2)/Image").GetComponent<Image>().fillAmount = float.Parse(strRow[11], CultureInfo.InvariantCulture) / 17;
+        UIManager.manager.tran.Find("SelectArt/GameObject/MapProgress (3)/Image").GetComponent<Image>().fillAmount = float.Parse(strRow[12], CultureInfo.InvariantCulture) / 80;
+        UIManager.manager.tran.Find("SelectArt/GameObject/MapProgress (4)/Image").GetComponent<Image>().fillAmount = float.Parse(strRow[13], CultureInfo.InvariantCulture) / 17;
+        UIManager.manager.tran.Find("SelectArt/GameObject/MapProgress (5)/Image").GetComponent<Image>().fillAmount = float.Parse(strRow[14], CultureInfo.InvariantCulture) / 6;
         // The last two stats are small fractions, so 0.05 divided by 0.1 fills half the bar.
-        UIManager.manager.tran.Find("SelectArt/GameObject/MapProgress (6)/Image").GetComponent<Image>().fillAmount = float.Parse(strRow[15]) / 0.1f;
-        UIManager.manager.tran.Find("SelectArt/GameObject/MapProgress (7)/Image").GetComponent<Image>().fillAmount = float.Parse(strRow[16]) / 0.08f;
+        UIManager.manager.tran.Find("SelectArt/GameObject/MapProgress (6)/Image").GetComponent<Image>().fillAmount = float.Parse(strRow[15], CultureInfo.InvariantCulture) / 0.1f;
+        UIManager.manager.tran.Find("SelectArt/GameObject/MapProgress (7)/Image").GetComponent<Image>().fillAmount = float.Parse(strRow[16], CultureInfo.InvariantCulture) / 0.08f;
         UIManager.manager.UseText("SelectArt/SureJoin/Tip&Introduce", introduce + "\n\n<color=red>你确定要加入么</color>");
 
         Button sure = tran.Find("SelectArt/SureJoin/Sure").GetComponent<Button>();

@@ -202,7 +202,7 @@ public class Knapsack : MonoBehaviour
         {
             switch (StartBattle.player.log.orderbyarticle)
             {
-                case 0: break;
+                case 0: items = itemList.FindAll(t => t.bigtype == bigtype); break;
                 // Items are filtered to the category before sorting. The sorted copy, items, is
                 // what gets paged; itemList itself keeps its order.
                 case 1: items = itemList.FindAll(t => t.bigtype == bigtype).OrderBy(t => t.quality).ToList(); break;
@@ -913,8 +913,8 @@ public class Knapsack : MonoBehaviour
             HelloBmob.manager.ShowRollTip("请解锁物品再使用");
             return;
         }
-        // In the check pass, a gift is refused when the bag limit is lower than the number of
-        // entries the gift would add.
+        // In the check pass, a gift is refused when the bag's free space is lower than the number
+        // of entries the gift would add.
         if (item.nickName == "首充礼包")
         {
             if (!OpenVIPGift(0, true))
@@ -1314,7 +1314,7 @@ public class Knapsack : MonoBehaviour
                 HelloBmob.manager.ShowRollTip("已经学会了天罚");
                 return;
             }
-            if (!StudySkill(ref player.heart8.skill1, item, false))
+            if (!StudySkill(ref player.heart8.skill1, item, true))
             {
                 return;
             }
@@ -1326,7 +1326,7 @@ public class Knapsack : MonoBehaviour
                 HelloBmob.manager.ShowRollTip("需要先学会天罚");
                 return;
             }
-            if (!StudySkill(ref player.heart8.skill1, item, false))
+            if (!StudySkill(ref player.heart8.skill1, item, true))
             {
                 return;
             }
@@ -1355,15 +1355,19 @@ public class Knapsack : MonoBehaviour
         for (int x = 0; x < count; x++)
         {
             // Energy items (madeType 26) stop once energy is full. Units already used stay
-            // consumed.
+            // consumed, and the game is saved with the count actually used.
             if (item.madeType == 26 && player.FullEnergy())
             {
-                return;
+                if (x == 0) return;
+                count = x;
+                break;
             }
             //弹出背包数据
             if (!AddItem(item, false, 1))
             {
-                return;
+                if (x == 0) return;
+                count = x;
+                break;
             }
             //使用物品
 
@@ -2271,9 +2275,9 @@ public class Knapsack : MonoBehaviour
         {
             if (add)
             {
-                // An id that is already in the bag is replaced with makeitemcount + 1 before the
-                // piece is added.
-                _item.id = (StartBattle.player.log.makeitemcount + 1).ToString();
+                // An id that is already in the bag is replaced with a new one from makeitemcount
+                // before the piece is added.
+                _item.id = UIManager.manager.GetID();
                 equipmentList.Add(_item);
             }
             else//减少
@@ -2286,7 +2290,7 @@ public class Knapsack : MonoBehaviour
     /// <summary>
     /// Card config: entries are separated by '#'. Entry 1 holds the item names by column, and entry
     /// vip + 2 holds the amounts. Columns from 2 on are read, and 0 or unparsable amounts are
-    /// skipped. With check, only non-zero columns are counted and compared with the bag limit.
+    /// skipped. With check, only non-zero columns are counted and compared with the bag's free space.
     /// </summary>
     bool OpenVIPGift(int vip, bool check)
     {
@@ -2319,10 +2323,11 @@ public class Knapsack : MonoBehaviour
                 }
             }
         }
-        if (StartBattle.player.log.maxItemBagCount < countnum)
+        float free = StartBattle.player.log.maxItemBagCount - itemList.Count;
+        if (free < countnum)
         {
             check = false;
-            HelloBmob.manager.ShowRollTip("使用该该礼包还需要" + (countnum - StartBattle.player.log.maxItemBagCount) + "个空间");
+            HelloBmob.manager.ShowRollTip("使用该该礼包还需要" + (countnum - free) + "个空间");
         }
         return check;
     }

@@ -98,9 +98,9 @@ public class Ranking : MonoBehaviour {
                 break;
         }
         List<RankPlayer> players1 = new List<RankPlayer>();
-        // Players within a block are split on "PPP"; pieces of 20 characters or fewer are treated
-        // as empty and skipped.
-        string[] sarray2 = System.Text.RegularExpressions.Regex.Split(ss, "PPP", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        // Players within a block are split on the "PPP" after each record; pieces of 20 characters
+        // or fewer are treated as empty and skipped.
+        string[] sarray2 = System.Text.RegularExpressions.Regex.Split(ss, "(?<=})PPP", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
         foreach (string item in sarray2) {
             if (item.Length > 20) {
                 players1.Add(JsonUtility.FromJson(item, typeof(RankPlayer)) as RankPlayer);
@@ -188,8 +188,7 @@ public class Ranking : MonoBehaviour {
         // The decrypted text is kept in s so later page turns can reparse it without a new
         // download.
         s = EncryptionCode.DecryptionRank(str);
-        // Page(1) lowers the page by one and clamps it, so reopening from page 1 stays on page 1
-        // and from page 4 shows page 3.
-        Page(1);
+        // Opening a board, or switching to another, starts on its first page.
+        Page(3);
     }
 }

@@ -45,8 +45,8 @@ public class Shop : MonoBehaviour
 
 
         libray = UIManager.manager.Loadconfig.library.Values.ToList();
-        // p = 2 and p = 3 page back and forward within the last category; the -1 passed here is
-        // replaced by _bigtype.
+        // p = 2 and p = 3 page back and forward within the last category or sub-type; the -1
+        // passed here is replaced by _bigtype.
         tran.Find("Shop/Up").GetComponent<Button>().onClick.AddListener(() => { OpenShop(-1, 2); });
         tran.Find("Shop/Down").GetComponent<Button>().onClick.AddListener(() => { OpenShop(-1, 3); });
 
@@ -54,6 +54,8 @@ public class Shop : MonoBehaviour
     }
     int page = 1;
     int _bigtype;
+    bool _small;
+    int _stype;
     /// <summary>
     /// p = 1 resets to the first page, 2 goes back one page and 3 goes forward one. When small is
     /// true the filter uses madeType == stype and bigtype only picks the sub-type buttons.
@@ -68,13 +70,19 @@ public class Shop : MonoBehaviour
         {
             page--;
             bigtype = _bigtype;
+            small = _small;
+            stype = _stype;
         }
         else if (p == 3)
         {
             page++;
             bigtype = _bigtype;
+            small = _small;
+            stype = _stype;
         }
         _bigtype = bigtype;
+        _small = small;
+        _stype = stype;
 
 
 
@@ -237,9 +245,9 @@ public class Shop : MonoBehaviour
         double db = 0;
         float count = 0;
         float.TryParse(UIManager.manager.tran.Find("ShowObject/Content/InputField").GetComponent<InputField>().text, out count);
-        // The typed quantity is kept between 1 and 500; text that does not parse gives 0 and
-        // becomes 1.
-        count = Mathf.Clamp(count, 1, 500);
+        // The typed quantity is cut to a whole number and kept between 1 and 500; text that does
+        // not parse gives 0 and becomes 1.
+        count = Mathf.Clamp((int)count, 1, 500);
         // Items with a price of zero or less can't be bought, and the player's YB is truncated
         // before it is compared with the total.
         if ((int)StartBattle.player.YB >= item.YBprice * count && item.YBprice > 0)

@@ -84,6 +84,36 @@ public class BagTests : PlayTest
         Use("面包");
         Assert.Contains("已经吃饱啦", Log);
         Assert.Equal(1, Count("面包"));
+
+        Bag("面包", 2);
+        P.energy = 0;
+        K.ShowEquipment(true, null, UIManager.manager.GetBagItem("面包"));
+        Type("Canvas/ShowObject/Content/InputField", "5");
+        Click("Canvas/ShowObject/Content/Use");
+        Assert.Equal(0, Count("面包"));
+        Assert.Contains("消耗了 面包*3", Log);
+        Assert.DoesNotContain("面包", PlayerPrefs.GetString("itemList"));
+    }
+
+    [Fact]
+    public void TheTianfaScrollsAreLearnedInTheirOrder()
+    {
+        P.level = 10;
+        Bag("技能·天罚");
+        Bag("技能·真·天罚");
+        Use("技能·真·天罚");
+        Assert.Contains("需要先学会天罚", Log);
+        Use("技能·天罚");
+        Assert.Equal("天罚", P.heart8.skill1.nickName);
+        Assert.Equal(0, Count("技能·天罚"));
+        Assert.Contains("恭喜你学会了技能·天罚", Log);
+        Assert.DoesNotContain("已经学会了天罚", Log);
+        Assert.DoesNotContain("技能·天罚", PlayerPrefs.GetString("itemList"));
+        Use("技能·真·天罚");
+        Assert.Equal("真·天罚", P.heart8.skill1.nickName);
+        Assert.True(P.heart8.skill1.main);
+        Assert.Equal(0, Count("技能·真·天罚"));
+        Assert.DoesNotContain("无需重复学习", Log);
     }
 
     [Fact]
@@ -154,6 +184,10 @@ public class BagTests : PlayTest
         Click("Canvas/Article/Orderby/ShopItem (3)");
         Assert.Equal(new[] { "面包", "副本重置卡", "一级原石" }, K.poolKnapsack.Take(3).Select(t => t.GetComponent<Text>().text.Split('>')[1].Split('<')[0]));
         Assert.Equal("一级原石", K.itemList[0].nickName);
+
+        P.log.orderbyarticle = 0;
+        Click("Canvas/UpFunction/FunctionBar_Article/Prop");
+        Assert.Equal(3, Shown);
     }
 
     [Fact]

@@ -49,11 +49,11 @@ public class CdkTests : GameTest, IDisposable
         Click("Canvas/TopPanel/BGClick/Sure");
     }
 
-    /// <summary>Records a recharge of 30 for the id with AddCDK and returns the code the tool shows.</summary>
-    private static string Record(string id)
+    /// <summary>Records a recharge (30 unless given) for the id with AddCDK and returns the code the tool shows.</summary>
+    private static string Record(string id, string rmb = "30")
     {
         Type("Canvas/CCDK/gameID", id);
-        Type("Canvas/CCDK/rmb", "30");
+        Type("Canvas/CCDK/rmb", rmb);
         Click("Canvas/CCDK/AddCDK");
         return At("Canvas/CCDK/ShowCDK").GetComponent<InputField>().text;
     }
@@ -130,6 +130,8 @@ public class CdkTests : GameTest, IDisposable
         Click("Canvas/CCDK/QueryID");
         Assert.Contains("找到1条记录", Log);
         Assert.Equal("AAAAAA3130", second);
+        Record("cccccc", "200");
+        Assert.EndsWith("+6001339-131", Tool.QueryObjectID("cccccc")[0].reward);
 
         Tool.UpDateXml();
         var doc = new XmlDocument();

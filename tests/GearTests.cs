@@ -43,6 +43,11 @@ public class GearTests : PlayTest
         Assert.Same(second, P.equipmentlist[0]);
         Assert.Same(first, K.equipmentList.Single());
         Assert.Empty(EngineLoop.exceptions);
+
+        float hp = P.maxHp;
+        second.hpAbsorb = 0.5f;
+        P.CalculateBaseAttribute();
+        Assert.Equal(hp * 1.5f, P.maxHp, 1);
     }
 
     [Fact]
@@ -279,5 +284,7 @@ public class GearTests : PlayTest
         Assert.Equal(15, m.exp, 3);
         m.StrengthenAttack(MonsterStrength.Lord);
         Assert.EndsWith("【强攻】", m.nickName);
+        m.strengthenCount = 2;
+        Assert.Equal("+2", m.GetStrengthenCount());
     }
 }

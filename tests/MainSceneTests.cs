@@ -152,6 +152,9 @@ public class MainSceneTests : GameTest
         Load("Main");
         HelloBmob.manager.ShowTip("对话框");
         Assert.Contains("对话框", Tips());
+        HelloBmob.manager.ShowTip("第二个");
+        Click("Canvas/Dialog(Clone)");
+        Assert.Equal(new[] { "第二个" }, Tips());
         HelloBmob.manager.ShowRollTip("滚动提示");
         var rolltips = At("Canvas/RollTip").transform;
         Assert.Contains(Enumerable.Range(0, rolltips.childCount), i => rolltips.GetChild(i).GetComponentInChildren<Text>().text == "滚动提示");

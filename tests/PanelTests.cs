@@ -120,7 +120,7 @@ public class PanelTests : GameTest
         Load("Main");
         Click("Canvas/Download");
         Click("Canvas/Download");
-        Assert.Equal(new[] { "sdf", "sdf" }, File.ReadAllLines(Application.dataPath + "!/assets/BBB.text"));
+        Assert.Equal(new[] { "sdf", "sdf" }, File.ReadAllLines(Path.Combine(Application.persistentDataPath, "BBB.text")));
 
         var file = Path.Combine(folder, "line.txt");
         new CreateFile().WriteFileByLine(file, "一");

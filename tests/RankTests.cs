@@ -26,7 +26,7 @@ public class RankTests : GameTest
     private static void SetBoards(int n, string myId = null, int myIndex = -1)
     {
         var board = string.Concat(Enumerable.Range(0, n).Select(i => string.Format(CultureInfo.InvariantCulture,
-            "{{\"id\":\"{0}\",\"nickname\":\"侠客{1}\",\"artstr\":\"少林\",\"pvpScore\":{2},\"answerScore\":{2},\"endlessScore\":{2},\"ce\":{3},\"level\":{2},\"iconpath\":100}}PPP",
+            "{{\"id\":\"{0}\",\"nickname\":\"侠客ppp{1}\",\"artstr\":\"少林\",\"pvpScore\":{2},\"answerScore\":{2},\"endlessScore\":{2},\"ce\":{3},\"level\":{2},\"iconpath\":100}}PPP",
             i == myIndex ? myId : "p" + i, i, 1000 - i, 5000 - i)));
         var account = RankAccount();
         BmobServer.UpdateUser((string)account["objectId"], (string)account["sessionToken"], new Dictionary<string, object>
@@ -58,6 +58,7 @@ public class RankTests : GameTest
         Load("Main");
         Qualify("first", 3);
         CloudSave();
+        Assert.DoesNotContain("\"first\"", (string)RankAccount()["readCloud"]);
         Assert.All(Boards(), b => Assert.Contains("\"first\"", b));
         Click("Canvas/Top/Ranking");
         Assert.Equal(P.nickName, TextAt(Panel + "Ranklist/RankItem1/Name"));
@@ -78,13 +79,28 @@ public class RankTests : GameTest
     }
 
     [Fact]
+    public void APlayerWithoutASectEmptiesTheBoardsAndTheNextSubmitFillsThem()
+    {
+        Load("Main");
+        P.reward.AddRange(new[] { "a", "b", "c", "d", "e" });
+        P.endlessScore = 10;
+        CloudSave();
+        CloudSave();
+        Assert.All(Boards(), b => Assert.Empty(b));
+        Qualify("first", 3);
+        CloudSave();
+        Assert.All(Boards(), b => Assert.Contains("\"first\"", b));
+        Assert.Empty(EngineLoop.exceptions);
+    }
+
+    [Fact]
     public void ThePanelDownloadsPagesSwitchesBoardsAndCopiesAnId()
     {
         Load("Main");
         SetBoards(30);
         Click("Canvas/Top/Ranking");
         Assert.Equal("排行榜-等级", TextAt(Panel + "Text"));
-        Assert.Equal(new[] { "1", "侠客0", "少林", "1000" }, new[] { "Level", "Name", "Art", "Grade" }.Select(c => TextAt(Panel + "Ranklist/RankItem1/" + c)));
+        Assert.Equal(new[] { "1", "侠客ppp0", "少林", "1000" }, new[] { "Level", "Name", "Art", "Grade" }.Select(c => TextAt(Panel + "Ranklist/RankItem1/" + c)));
 
         Click(Panel + "Down");
         Assert.Equal("13", TextAt(Panel + "Ranklist/RankItem1/Level"));

@@ -84,6 +84,8 @@ public class SignTests : GameTest
         Assert.False(P.cardLV);
         Assert.True(P.cardlv);
         Assert.Equal(0, Count("青龙宝珠"));
+        Assert.False((JsonUtility.FromJson(PlayerPrefs.GetString("PlayerInformation"), typeof(Player)) as Player).cardLV);
+        Assert.Contains("咖喱饭", PlayerPrefs.GetString("itemList"));
         Assert.Empty(EngineLoop.exceptions);
     }
 

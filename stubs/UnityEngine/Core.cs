@@ -17,8 +17,6 @@ namespace UnityEngine
         public static string version { get; set; } = "1.0.0";
         /// <summary>Where PlayerPrefs and the device id are kept; the host points it at its save folder.</summary>
         public static string persistentDataPath { get; set; } = Path.Combine(Environment.CurrentDirectory, "save");
-        /// <summary>The game's data folder.</summary>
-        public static string dataPath { get; set; } = Path.Combine(Environment.CurrentDirectory, "save", "Data");
         /// <summary>The player platform; the editor platform is only set by a test.</summary>
         public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.Android;
 
