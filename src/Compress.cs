@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Compress
 {
-    public static void Crea()
+    public static void Create()
     {
         CreateFile createFile = new CreateFile();
         // Round-trip check: writes the source text, its EncryptionRank form and the decrypted

@@ -7,7 +7,7 @@ public class DragUI : MonoBehaviour
     /// 返回与 item 同级同类（攻石、防石、晶石）、五行为 element（1 金 2 木 3 水 4 火 5 土）的宝石，是物品库的新副本，
     /// use 标记它是否镶嵌着；不是五行宝石或物品库没有对应宝石时返回 item 本身。
     /// </summary>
-    public static Item NewMethod(Item item, int element, bool use)
+    public static Item ChangeGemElement(Item item, int element, bool use)
     {
         string elements = "金木水火土";
         foreach (string kind in new[] { "攻石", "防石", "晶石" })

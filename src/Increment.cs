@@ -10,7 +10,7 @@ using Random = UnityEngine.Random;
 
 public class Increment
 {
-    public void ChangenickName()
+    public void ChangeNickName()
     {
         UIManager.manager.tran.Find("TopPanel/BGClick").gameObject.SetActive(true);
         UIManager.manager.tran.Find("TopPanel/BGClick/Title").GetComponent<Text>().text = "更名换姓";
@@ -240,11 +240,11 @@ public class Increment
                                     // x2009 inclusive.
                                     if (id > 9018000 && id <= 9022009)
                                     {
-                                        StartBattle.player.holelist[i][j] = DragUI.NewMethod(temp, index + 1, true);
+                                        StartBattle.player.holelist[i][j] = DragUI.ChangeGemElement(temp, index + 1, true);
                                     }
                                     else if (id > 9008000 && id <= 9012009)
                                     {
-                                        StartBattle.player.holelist[i][j] = DragUI.NewMethod(temp, index + 1, true);
+                                        StartBattle.player.holelist[i][j] = DragUI.ChangeGemElement(temp, index + 1, true);
                                     }
                                 }
                             }

@@ -1597,7 +1597,7 @@ public class Knapsack : MonoBehaviour
             else if (item.nickName == "更名卡")
             {
                 Increment k = new Increment();
-                k.ChangenickName();
+                k.ChangeNickName();
             }
             else if (item.nickName == "技能·乾坤一掷")
             {

@@ -136,7 +136,7 @@ public class PanelTests : GameTest
         Console.SetOut(output);
         try
         {
-            Compress.Crea();
+            Compress.Create();
         }
         finally
         {
