@@ -41,7 +41,7 @@ public class Knapsack : MonoBehaviour
     /// colour.
     /// </summary>
     string prefix = string.Empty; //品质开头
-    string surfix = "</color>"; //颜色结尾
+    string suffix = "</color>"; //颜色结尾
     /// <summary>
     /// Only one of these two is set at a time, because ShowEquipment assigns both from its
     /// arguments. The Lock button toggles whichever one is set.
@@ -123,22 +123,22 @@ public class Knapsack : MonoBehaviour
         });
         tran.Find("ShowObject/Content/Lock").GetComponent<Button>().onClick.AddListener(delegate
         {
-            bool flag = false;
+            bool locked = false;
             if (lockItem != null)
             {
                 // Looks the item up again by nickName so the toggle lands on the bag's entry, not
                 // on a copy that was passed in. If no entry has that name the result is null.
                 lockItem = itemList.FirstOrDefault(t => t.nickName == lockItem.nickName);
                 lockItem.lockItem = !lockItem.lockItem;
-                flag = lockItem.lockItem;
+                locked = lockItem.lockItem;
             }
             else if (lockEquipment != null)
             {
                 lockEquipment.lockItem = !lockEquipment.lockItem;
-                flag = lockEquipment.lockItem;
+                locked = lockEquipment.lockItem;
             }
             // The lock button shows the Yes or No child sprite to match the new state.
-            tran.Find("ShowObject/Content/Lock").GetComponent<Image>().sprite = flag ? tran.Find("ShowObject/Content/Lock/Yes").GetComponent<Image>().sprite : tran.Find("ShowObject/Content/Lock/No").GetComponent<Image>().sprite;
+            tran.Find("ShowObject/Content/Lock").GetComponent<Image>().sprite = locked ? tran.Find("ShowObject/Content/Lock/Yes").GetComponent<Image>().sprite : tran.Find("ShowObject/Content/Lock/No").GetComponent<Image>().sprite;
         });
     }
     /// <summary>
@@ -175,7 +175,7 @@ public class Knapsack : MonoBehaviour
 
         for (int i = 0; i < poolKnapsack.Count; i++)//关闭背包数据
         {
-            poolKnapsack[i].gameObject.SetActive(false);
+            poolKnapsack[i].SetActive(false);
         }
 
         GameObject go = null;
@@ -195,7 +195,7 @@ public class Knapsack : MonoBehaviour
                 case 4: equipmentList = equipmentList.OrderByDescending(t => t.madeType).ToList(); break;
             }
             // Only the number of matching pieces is counted. The loop below still indexes
-            // equipmentList directly from _start.
+            // equipmentList directly from start.
             count = equipmentList.FindAll(t => t.bigtype == bigtype).Count;
         }
         else
@@ -222,9 +222,9 @@ public class Knapsack : MonoBehaviour
         }
         // 27 slots per page. Example: count 27 gives maxPage 1, count 28 gives 2, count 54 gives
         // 2.
-        int max = 27;
-        int maxPage = count / max + 1;
-        if (count % max == 0) maxPage--;
+        int pageSize = 27;
+        int maxPage = count / pageSize + 1;
+        if (count % pageSize == 0) maxPage--;
         // Clamping here keeps the Down button from moving past the last page, and keeps Up from
         // reaching page 0.
         if (page > maxPage) page = maxPage;
@@ -247,14 +247,14 @@ public class Knapsack : MonoBehaviour
         transform.Find("Up").gameObject.SetActive(up);
         transform.Find("Down").gameObject.SetActive(down);
 
-        // Example: page 2 gives _start 27 and _end 54, cut down to count if fewer.
-        int _start = page < 1 ? 0 : (page - 1) * max;
-        int _end = _start + max;
-        if (_end > count)
+        // Example: page 2 gives start 27 and end 54, cut down to count if fewer.
+        int start = page < 1 ? 0 : (page - 1) * pageSize;
+        int end = start + pageSize;
+        if (end > count)
         {
-            _end = count;
+            end = count;
         }
-        for (int i = _start; i < _end; i++)//打开背包数据
+        for (int i = start; i < end; i++)//打开背包数据
         {
             Equipment e = null;
             Item item = null;
@@ -270,7 +270,7 @@ public class Knapsack : MonoBehaviour
             // to the largest index ever shown and is never shrunk.
             if (i >= poolKnapsack.Count)//生成背包物品数据
             {
-                go = Instantiate(Resources.Load<GameObject>("_ItemPrefab/KnapsackItem"), UIManager.manager.tran.Find("Article/Viewport/Content").transform);
+                go = Instantiate(Resources.Load<GameObject>("_ItemPrefab/KnapsackItem"), UIManager.manager.tran.Find("Article/Viewport/Content"));
             }
             else
             {
@@ -322,13 +322,13 @@ public class Knapsack : MonoBehaviour
     public void AddEquipment(float level, int mat, bool god)
     {
         // Rounds the level down to a multiple of 10. Example: 37.9 gives 30.
-        int _level = (int)(level / 10) * 10;
+        int roundedLevel = (int)(level / 10) * 10;
         // One of the slot types 0 to 7, picked at random. The upper bound of Random.Range(int,
         // int) is exclusive.
         int type = Random.Range(0, 8);
-        Equipment _e = new Equipment();
-        _e.CreatEquipment(type, _level, "GOD", mat, god);
-        AddEquipment(_e, true);
+        Equipment equipment = new Equipment();
+        equipment.CreatEquipment(type, roundedLevel, "GOD", mat, god);
+        AddEquipment(equipment, true);
     }
     /// <summary>
     /// 显示物品
@@ -341,9 +341,9 @@ public class Knapsack : MonoBehaviour
         {
             // Description and usability come from the item table, so a bag entry always shows the
             // current text and use flag.
-            Item i = UIManager.manager.GetItem(item.id, 1);
-            item.introduce = i.introduce;
-            item.use = i.use;
+            Item template = UIManager.manager.GetItem(item.id, 1);
+            item.introduce = template.introduce;
+            item.use = template.use;
             lockItem = item;
         }
         if (!view)
@@ -360,7 +360,7 @@ public class Knapsack : MonoBehaviour
             }
         }
         // item decides the kind: a null item means equipment, and then e must not be null.
-        bool isEquipment = item == null ? true : false;
+        bool isEquipment = item == null;
         Transform tran = UIManager.manager.tran;
         tran.Find("ShowObject").gameObject.SetActive(open);
         tran.Find("ShowObject/IntensifyEquipment").gameObject.SetActive(false);
@@ -423,42 +423,42 @@ public class Knapsack : MonoBehaviour
         if (isEquipment)
         {
             tran.Find("ShowObject/Content/Lock").GetComponent<Image>().sprite = e.lockItem ? tran.Find("ShowObject/Content/Lock/Yes").GetComponent<Image>().sprite : tran.Find("ShowObject/Content/Lock/No").GetComponent<Image>().sprite;
-            string a = "  " + e.NewName();
+            string titleLine = "  " + e.NewName();
             // The "(已装备)" suffix appears only in the comparison text, where onlyGetText is true.
-            a += prefix + " " + e.nickName + surfix + (onlyGetText == false && isEquipment ? string.Empty : "(已装备)");
-            showString.Add(a);
+            titleLine += prefix + " " + e.nickName + suffix + (onlyGetText == false && isEquipment ? string.Empty : "(已装备)");
+            showString.Add(titleLine);
             showString.Add(e.qualityName);
             EnterList(showString, "等级需求:", e.level, false);
             int type = (int)e.madeType;
             if (type == 8 || type == 9 || type == 10 || type == 11)
             {
-                int _level = 0;
-                string format = "无";
+                int advanceCost = 0;
+                string advanceText = "无";
                 if (type == 10)
                 {
-                    int count = (int)StartBattle.player.artifact;
+                    int rebirth = (int)StartBattle.player.artifact;
                     // Example: artifact 2 and artifact2 1 give (2+1)*10 + 90 = 120.
-                    _level = (count + 1) * 10 + (int)StartBattle.player.artifact2 * 90;
-                    format = StartBattle.player.level < 90 ? "角色90级可进阶" : "进阶需要" + HelloBmob.manager.GetQualityColor(false, 9, "四象宝珠") + "*";
+                    advanceCost = (rebirth + 1) * 10 + (int)StartBattle.player.artifact2 * 90;
+                    advanceText = StartBattle.player.level < 90 ? "角色90级可进阶" : "进阶需要" + HelloBmob.manager.GetQualityColor(false, 9, "四象宝珠") + "*";
                 }
                 else
                 {
                     // The requirement is capped at 100 once the worn piece's level is above 100.
-                    _level = StartBattle.player.equipmentlist[type].level > 100 ? 100 : (int)Mathf.Pow(10, StartBattle.player.equipmentlist[type].level / 100 + 1.09f);
+                    advanceCost = StartBattle.player.equipmentlist[type].level > 100 ? 100 : (int)Mathf.Pow(10, StartBattle.player.equipmentlist[type].level / 100 + 1.09f);
                     if (type == 8)
                     {
-                        format = "进阶需要" + HelloBmob.manager.GetQualityColor(false, 9, "龙鳞") + "*";
+                        advanceText = "进阶需要" + HelloBmob.manager.GetQualityColor(false, 9, "龙鳞") + "*";
                     }
                     else if (type == 9)
                     {
-                        format = "进阶需要" + HelloBmob.manager.GetQualityColor(false, 9, "龙血石") + "*";
+                        advanceText = "进阶需要" + HelloBmob.manager.GetQualityColor(false, 9, "龙血石") + "*";
                     }
                     else if (type == 11)
                     {
-                        format = "进阶需要" + HelloBmob.manager.GetQualityColor(false, 3, "空冥石") + "*";
+                        advanceText = "进阶需要" + HelloBmob.manager.GetQualityColor(false, 3, "空冥石") + "*";
                     }
                 }
-                showString.Add(format + _level);
+                showString.Add(advanceText + advanceCost);
             }
             string str = "攻击";
             switch (type)
@@ -481,7 +481,7 @@ public class Knapsack : MonoBehaviour
         else
         {
             tran.Find("ShowObject/Content/Lock").GetComponent<Image>().sprite = item.lockItem ? tran.Find("ShowObject/Content/Lock/Yes").GetComponent<Image>().sprite : tran.Find("ShowObject/Content/Lock/No").GetComponent<Image>().sprite;
-            showString.Add(prefix + item.nickName + surfix);
+            showString.Add(prefix + item.nickName + suffix);
             // The item lines after the name are coloured white.
             prefix = prefixWhite;
             EnterList(showString, "等级需求:", item.level, false);
@@ -578,42 +578,42 @@ public class Knapsack : MonoBehaviour
             // entries.
             if (e.level >= 30 && !view && itemstate != ItemState.Knapsack)
             {
-                Item _item = StartBattle.player.holelist[(int)e.madeType][0];
-                if (_item == null || !_item.use)
+                Item gem = StartBattle.player.holelist[(int)e.madeType][0];
+                if (gem == null || !gem.use)
                 {
                     showString.Add("孔1:空");
                 }
                 else
                 {
-                    showString.Add("孔1:" + HelloBmob.manager.GetQualityColor(false, _item.quality, _item.nickName));
+                    showString.Add("孔1:" + HelloBmob.manager.GetQualityColor(false, gem.quality, gem.nickName));
                 }
 
-                _item = StartBattle.player.holelist[(int)e.madeType][1];
-                if (_item == null || !_item.use)
+                gem = StartBattle.player.holelist[(int)e.madeType][1];
+                if (gem == null || !gem.use)
                 {
                     showString.Add("孔2:空");
                 }
                 else
                 {
-                    showString.Add("孔2:" + HelloBmob.manager.GetQualityColor(false, _item.quality, _item.nickName));
+                    showString.Add("孔2:" + HelloBmob.manager.GetQualityColor(false, gem.quality, gem.nickName));
                 }
-                _item = StartBattle.player.holelist[(int)e.madeType][2];
-                if (_item == null || !_item.use)
+                gem = StartBattle.player.holelist[(int)e.madeType][2];
+                if (gem == null || !gem.use)
                 {
                     showString.Add("孔3:空");
                 }
                 else
                 {
-                    showString.Add("孔3:" + HelloBmob.manager.GetQualityColor(false, _item.quality, _item.nickName));
+                    showString.Add("孔3:" + HelloBmob.manager.GetQualityColor(false, gem.quality, gem.nickName));
                 }
-                _item = StartBattle.player.holelist[(int)e.madeType][3];
-                if (_item == null || !_item.use)
+                gem = StartBattle.player.holelist[(int)e.madeType][3];
+                if (gem == null || !gem.use)
                 {
                     showString.Add("孔4:空");
                 }
                 else
                 {
-                    showString.Add("孔4:" + HelloBmob.manager.GetQualityColor(false, _item.quality, _item.nickName));
+                    showString.Add("孔4:" + HelloBmob.manager.GetQualityColor(false, gem.quality, gem.nickName));
                 }
             }
             showString.Add("评分：" + (int)e.ce);
@@ -764,17 +764,17 @@ public class Knapsack : MonoBehaviour
         }
     }
     /// <summary>
-    /// Joins the lines with line breaks. The surfix parameter here is a child path under ShowObject
-    /// and hides the field of the same name.
+    /// Joins the lines with line breaks. The childPath parameter here is a child path under
+    /// ShowObject.
     /// </summary>
-    void SetObject(Transform tran, List<string> list, string surfix)
+    void SetObject(Transform tran, List<string> list, string childPath)
     {
         string str = string.Empty;
         for (int i = 0; i < list.Count; i++)
         {
             str += list[i] + "\n";
         }
-        tran.Find("ShowObject/" + surfix).GetComponent<Text>().text = str;
+        tran.Find("ShowObject/" + childPath).GetComponent<Text>().text = str;
     }
     /// <summary>
     /// 过度按钮位置 用于装备物品物品
@@ -837,7 +837,7 @@ public class Knapsack : MonoBehaviour
     {
         if (num > 0)
         {
-            list.Add((color ? prefix : string.Empty) + str + (int)num + (color ? surfix : string.Empty));
+            list.Add((color ? prefix : string.Empty) + str + (int)num + (color ? suffix : string.Empty));
         }
     }
     /// <summary>
@@ -901,8 +901,8 @@ public class Knapsack : MonoBehaviour
         if (use)
         {
             // The level requirement is read from the item table by name, not from the bag entry.
-            Item i = UIManager.manager.GetItem(item.nickName, 0);
-            if (player.level < i.level)
+            Item template = UIManager.manager.GetItem(item.nickName, 0);
+            if (player.level < template.level)
             {
                 HelloBmob.manager.ShowTip("装备或物品等级过高无法使用", false);
                 return;
@@ -1797,38 +1797,38 @@ public class Knapsack : MonoBehaviour
                 log.level7food++;
                 // These foods scale with excessenergy. Example: excessenergy 2 gives 28800.5,
                 // shown as 28800.
-                float _eg = player.excessenergy * 14400.25f;
-                str = "恢复精力" + (int)_eg + "点";
-                player.AddEnergy(_eg);
+                float energy = player.excessenergy * 14400.25f;
+                str = "恢复精力" + (int)energy + "点";
+                player.AddEnergy(energy);
             }
             else if (item.nickName == "咖喱饭")
             {
                 log.level8food++;
-                float _eg = player.excessenergy * 28800.25f;
-                str = "恢复精力" + (int)_eg + "点";
-                player.AddEnergy(_eg);
+                float energy = player.excessenergy * 28800.25f;
+                str = "恢复精力" + (int)energy + "点";
+                player.AddEnergy(energy);
             }
             else if (item.nickName == "青椒肉丝")
             {
                 log.level9food++;
-                float _eg = player.excessenergy * 43200.25f;
-                str = "恢复精力" + (int)_eg + "点";
-                player.AddEnergy(_eg);
+                float energy = player.excessenergy * 43200.25f;
+                str = "恢复精力" + (int)energy + "点";
+                player.AddEnergy(energy);
             }
             else if (item.nickName == "鱼香肉丝")
             {
                 log.level10food++;
                 // Example: maxenergy 10000 gives 5000, and the 0.6 version gives 6000.
-                float _eg = player.maxenergy * 0.5f;
-                str = "恢复精力" + (int)_eg + "点";
-                player.AddEnergy(_eg);
+                float energy = player.maxenergy * 0.5f;
+                str = "恢复精力" + (int)energy + "点";
+                player.AddEnergy(energy);
             }
             else if (item.nickName == "饺子" || item.nickName == "粽子")
             {
                 log.level11food++;
-                float _eg = player.maxenergy * 0.6f;
-                str = "恢复精力" + (int)_eg + "点";
-                player.AddEnergy(_eg);
+                float energy = player.maxenergy * 0.6f;
+                str = "恢复精力" + (int)energy + "点";
+                player.AddEnergy(energy);
             }
             else if (item.nickName == "卷轴·一级速度")
             {
@@ -2105,14 +2105,14 @@ public class Knapsack : MonoBehaviour
     /// check = true only validates. targetCount -1 means any art can learn the skill; otherwise it
     /// must match the player's art. The skill name is the item name without "技能·".
     /// </summary>
-    bool StudySkill(ref Skill skill, Item nick, bool check = false)
+    bool StudySkill(ref Skill skill, Item book, bool check = false)
     {
         if (skill.targetCount != -1 && skill.targetCount != (int)StartBattle.player.art)
         {
             HelloBmob.manager.ShowRollTip("无法学习其他门派的技能");
             return false;
         }
-        string name = nick.nickName.Replace("技能·", string.Empty);
+        string name = book.nickName.Replace("技能·", string.Empty);
         if (skill.use && skill.nickName == name)
         {
             HelloBmob.manager.ShowRollTip("无需重复学习");
@@ -2120,10 +2120,10 @@ public class Knapsack : MonoBehaviour
         }
         if (!check)
         {
-            HelloBmob.manager.ShowRollTip("恭喜你学会了" + nick.nickName);
+            HelloBmob.manager.ShowRollTip("恭喜你学会了" + book.nickName);
             skill.use = true;
             skill.nickName = name;
-            skill.introduce = nick.introduce;
+            skill.introduce = book.introduce;
             // Names that contain "真·" mark the skill as main.
             skill.main = name.Contains("真·");
         }
@@ -2132,28 +2132,28 @@ public class Knapsack : MonoBehaviour
     /// <summary>
     /// 添加物品
     /// </summary>
-    /// <param name="_item">添加的物品</param>
+    /// <param name="item">添加的物品</param>
     /// <param name="add">true添加false删除</param>
     /// <param name="count">数量</param>
-    public bool AddItem(Item _item, bool add = true, int count = 1)
+    public bool AddItem(Item item, bool add = true, int count = 1)
     {
         //添加失败
-        if (_item == null)
+        if (item == null)
         {
             HelloBmob.manager.QuestionLog(27, "不存在的物品");
             return false;
         }
-        // Matching is by id, and the passed _item may be a different object from the bag entry.
-        Item i = itemList.FirstOrDefault(t => t.id == _item.id);
+        // Matching is by id, and the passed item may be a different object from the bag entry.
+        Item stack = itemList.FirstOrDefault(t => t.id == item.id);
         //数量不足
-        if (_item.count < count && !add)
+        if (item.count < count && !add)
         {
             HelloBmob.manager.QuestionLog(25, "数量不足");
             return false;
         }
         BuyLog log = StartBattle.player.GetBuylog();
         //没有这种物品
-        if (i == null)
+        if (stack == null)
         {
             // When the bag is full, gems are cleared first. A new stack is still allowed up to
             // maxItemBagCount + 5 non-empty entries.
@@ -2170,12 +2170,12 @@ public class Knapsack : MonoBehaviour
             if (add)
             {
                 //增加物品
-                Item _i = UIManager.manager.GetItem(_item.nickName, 0);
-                if (_i != null)
+                Item newStack = UIManager.manager.GetItem(item.nickName, 0);
+                if (newStack != null)
                 {
-                    _i.count = count;
-                    itemList.Add(_i);
-                    LogADD(log, _i.nickName, _i.count);
+                    newStack.count = count;
+                    itemList.Add(newStack);
+                    LogADD(log, newStack.nickName, newStack.count);
                     return true;
                 }
                 else
@@ -2194,22 +2194,22 @@ public class Knapsack : MonoBehaviour
         //添加
         if (add)
         {
-            i.count += count;
-            i.introduce = _item.introduce;
-            LogADD(log, i.nickName, count);
+            stack.count += count;
+            stack.introduce = item.introduce;
+            LogADD(log, stack.nickName, count);
             return true;
         }
         //扣除
         else
         {
             // The stack is removed at 0 and the detail panel is closed.
-            i.count -= count;
-            if (i.count < 1)
+            stack.count -= count;
+            if (stack.count < 1)
             {
-                itemList.Remove(i);
+                itemList.Remove(stack);
                 UIManager.manager.knapsack.ShowEquipment(false, null);
             }
-            LogADD(log, i.nickName, count, true);
+            LogADD(log, stack.nickName, count, true);
         }
         return true;
     }
@@ -2234,15 +2234,15 @@ public class Knapsack : MonoBehaviour
     /// <summary>
     /// 添加装备到背包
     /// </summary>
-    /// <param name="_item">添加的装备</param>
+    /// <param name="equipment">添加的装备</param>
     /// <param name="add">true添加false删除</param>
-    public void AddEquipment(Equipment _item, bool add)
+    public void AddEquipment(Equipment equipment, bool add)
     {
-        if (_item == null)
+        if (equipment == null)
         {
             return;
         }
-        if (_item.nickName == "空" || string.IsNullOrEmpty(_item.nickName))
+        if (equipment.nickName == "空" || string.IsNullOrEmpty(equipment.nickName))
         {
             HelloBmob.manager.QuestionLog(9, "未知物品");
             return;
@@ -2259,12 +2259,12 @@ public class Knapsack : MonoBehaviour
                 return;
             }
         }
-        Equipment e = equipmentList.FirstOrDefault(t => t.id == _item.id);
+        Equipment e = equipmentList.FirstOrDefault(t => t.id == equipment.id);
         if (e == null)
         {
             if (add)
             {
-                equipmentList.Add(_item);
+                equipmentList.Add(equipment);
             }
             else
             {
@@ -2277,12 +2277,12 @@ public class Knapsack : MonoBehaviour
             {
                 // An id that is already in the bag is replaced with a new one from makeitemcount
                 // before the piece is added.
-                _item.id = UIManager.manager.GetID();
-                equipmentList.Add(_item);
+                equipment.id = UIManager.manager.GetID();
+                equipmentList.Add(equipment);
             }
             else//减少
             {
-                equipmentList.Remove(_item);
+                equipmentList.Remove(equipment);
             }
         }
     }
@@ -2294,51 +2294,49 @@ public class Knapsack : MonoBehaviour
     /// </summary>
     bool OpenVIPGift(int vip, bool check)
     {
-        string[] strs = Resources.Load<TextAsset>("Config/Card").text.Split('#');
-        string[] s11;
-        string[] s1 = strs[1].Split(',');
-        s11 = strs[vip + 2].Split(',');
-        string _str = string.Empty;
-        int countnum = 0;
-        int number = 0;
-        for (int i = 2; i < s11.Length; i++)
+        string[] sections = Resources.Load<TextAsset>("Config/Card").text.Split('#');
+        string[] amounts;
+        string[] names = sections[1].Split(',');
+        amounts = sections[vip + 2].Split(',');
+        int neededSlots = 0;
+        int amount = 0;
+        for (int i = 2; i < amounts.Length; i++)
         {
-            _str = s11[i];
-            int.TryParse(_str, out number);
-            if (number == 0)
+            int.TryParse(amounts[i], out amount);
+            if (amount == 0)
             {
                 continue;
             }
             if (check)
             {
-                countnum++;
+                neededSlots++;
             }
             else
             {
-                Item item = UIManager.manager.GetItem(s1[i], 1);
+                Item item = UIManager.manager.GetItem(names[i], 1);
                 if (item != null)
                 {
-                    AddItem(item, true, number);
-                    HelloBmob.manager.ShowRollTip("打开VIP" + vip + "礼包,获得 " + HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName) + "*" + number);
+                    AddItem(item, true, amount);
+                    HelloBmob.manager.ShowRollTip("打开VIP" + vip + "礼包,获得 " + HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName) + "*" + amount);
                 }
             }
         }
         float free = StartBattle.player.log.maxItemBagCount - itemList.Count;
-        if (free < countnum)
+        if (free < neededSlots)
         {
             check = false;
-            HelloBmob.manager.ShowRollTip("使用该该礼包还需要" + (countnum - free) + "个空间");
+            HelloBmob.manager.ShowRollTip("使用该该礼包还需要" + (neededSlots - free) + "个空间");
         }
         return check;
     }
     Item GetStone(string lv)
     {
-        List<string> arts = new List<string> { "级命中宝石", "级暴击宝石", "级闪避宝石", "级生命宝石", "级体力宝石", "级身法宝石", "级力量宝石", "级耐力宝石", "级攻击宝石", "级防御宝石", "级金攻石", "级木攻石", "级水攻石", "级火攻石", "级土攻石", "级金防石", "级木防石", "级水防石", "级火防石", "级土防石" };
+        List<string> stoneSuffixes = new List<string> { "级命中宝石", "级暴击宝石", "级闪避宝石", "级生命宝石", "级体力宝石", "级身法宝石", "级力量宝石", "级耐力宝石", "级攻击宝石", "级防御宝石", "级金攻石", "级木攻石", "级水攻石", "级火攻石", "级土攻石", "级金防石", "级木防石", "级水防石", "级火防石", "级土防石" };
         // Picks one of the 20 stone suffixes at random. The upper bound is exclusive.
-        int r = Random.Range(0, arts.Count);
-        Item i = UIManager.manager.GetItem(lv + arts[r], 0);
-        HelloBmob.manager.ShowRollTip("打开" + lv + "级原石获得" + HelloBmob.manager.GetQualityColor(false, i.quality, i.nickName));
-        return i;
+        int r = Random.Range(0, stoneSuffixes.Count);
+        Item stone = UIManager.manager.GetItem(lv + stoneSuffixes[r], 0);
+        HelloBmob.manager.ShowRollTip("打开" + lv + "级原石获得" + HelloBmob.manager.GetQualityColor(false, stone.quality, stone.nickName));
+        return stone;
     }
     public void ClearCG()
     {
