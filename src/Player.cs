@@ -11,7 +11,7 @@ using System.IO.Compression;
 /// </summary>
 [Serializable]
 public class Player : BasePlayer {
-    private int MAXEXP;
+    private int maxExpMultiple;
     public bool cdk = true;
     public int md5 = 0;
     public string getresources = string.Empty;
@@ -73,24 +73,24 @@ public class Player : BasePlayer {
 
 
         InitArt();
-        // Experience may pile up to MAXEXP times the current level's requirement. MAXEXP grows
-        // with rebirth tier: rb 0 gives 5, rb 1 gives 10, rb 2 gives 15.
-        MAXEXP = ((int)rb + 1) * 5;
+        // Experience may pile up to maxExpMultiple times the current level's requirement. The
+        // multiple grows with rebirth tier: rb 0 gives 5, rb 1 gives 10, rb 2 gives 15.
+        maxExpMultiple = ((int)rb + 1) * 5;
 
         //VIP
         Button vipview = UIManager.manager.tran.Find("Role/Blessing/VIPView").GetComponent<Button>();
         vipview.onClick.AddListener(ShowVIP);
 
-        Button view0 = UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/Gold").GetComponent<Button>();
-        view0.onClick.AddListener(delegate()
+        Button goldButton = UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/Gold").GetComponent<Button>();
+        goldButton.onClick.AddListener(delegate()
         {
             // Pages 13 and 14 are the gold and diamond card pages, not VIP tiers. Selecting one
             // moves the up and down browsing to that position.
             cvip = 13;
             ShowVIP();
         });
-        Button view1 = UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/Gem").GetComponent<Button>();
-        view1.onClick.AddListener(delegate()
+        Button gemButton = UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/Gem").GetComponent<Button>();
+        gemButton.onClick.AddListener(delegate()
         {
             cvip = 14;
             ShowVIP();
@@ -98,7 +98,7 @@ public class Player : BasePlayer {
 
         Button viewup = UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/VIPViewUp").GetComponent<Button>();
         viewup.onClick.AddListener(delegate () {
-            // cvip is clamped to 0..14 so ShowVIP's row lookup item[cvip+2] stays inside the card
+            // cvip is clamped to 0..14 so ShowVIP's row lookup rows[cvip+2] stays inside the card
             // table.
             if (cvip >= 14)
             {
@@ -253,25 +253,25 @@ public class Player : BasePlayer {
 
     private void ShowVIP()
     {
-        string tipt = string.Empty;
-        string tipid = string.Empty;
+        string upText = string.Empty;
+        string downText = string.Empty;
         string tipstr = "<size=45><color=yellow>VIP" + cvip+"专享礼包</color></size>\n";
         if (cvip == 12)
         {
-            tipt = "黄金特权";
-            tipid = "VIP12专享礼包";
+            upText = "黄金特权";
+            downText = "VIP12专享礼包";
         }
         else if (cvip == 13)
         {
             tipstr = "<size=45><color=yellow>黄金礼包</color></size>\n\n";
-            tipt = "黄金特权";
-            tipid = "VIP12特权";
+            upText = "黄金特权";
+            downText = "VIP12特权";
         }
         else if (cvip == 14)
         {
             tipstr = "<size=45><color=yellow>钻石礼包</color></size>\n\n";
-            tipt = "钻石特权";
-            tipid = "黄金特权";
+            upText = "钻石特权";
+            downText = "黄金特权";
         }
         else if(cvip >= 15 || cvip < 0)
         {
@@ -279,79 +279,77 @@ public class Player : BasePlayer {
         }
         else
         {
-            tipt = "VIP" + (cvip + 1) + "专享礼包";
-            tipid = "VIP" + cvip + "专享礼包";
+            upText = "VIP" + (cvip + 1) + "专享礼包";
+            downText = "VIP" + cvip + "专享礼包";
 
         }
-        UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/VIPViewUp/Text").GetComponent<Text>().text = tipt;
-        UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/VIPViewDown/Text").GetComponent<Text>().text = tipid;
+        UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/VIPViewUp/Text").GetComponent<Text>().text = upText;
+        UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/VIPViewDown/Text").GetComponent<Text>().text = downText;
 
 
-        string[] item = Resources.Load<TextAsset>("Config/Card").text.Split('#');
-        string[] props = item[1].Split(',');
+        string[] rows = Resources.Load<TextAsset>("Config/Card").text.Split('#');
+        string[] itemNames = rows[1].Split(',');
         // Card rows are offset by two: row 1 holds item names and row cvip+2 holds the counts for
         // that tier. cvip 0 reads row 2 and cvip 14 reads row 16.
-        string[] rewards = item[cvip + 2].Split(',');
-        string tipcount = string.Empty;
+        string[] rewards = rows[cvip + 2].Split(',');
         int count = 0;
-        // Columns 0 and 1 of a reward row are skipped. Column i is paired with item name props[i],
-        // and empty, non-numeric or non-positive cells are ignored.
+        // Columns 0 and 1 of a reward row are skipped. Column i is paired with item name
+        // itemNames[i], and empty, non-numeric or non-positive cells are ignored.
         for (int i = 2; i < rewards.Length; i++)
         {
-            tipcount = rewards[i];
-            int.TryParse(tipcount, out count);
+            int.TryParse(rewards[i], out count);
             if (count <= 0) continue;
 
-            Item get = UIManager.manager.GetItem(props[i], 1);
+            Item rewardItem = UIManager.manager.GetItem(itemNames[i], 1);
             // Item 6001362 is never listed in the gift text, even if its count is positive.
-            if (get != null && get.id != "6001362") tipstr += HelloBmob.manager.GetQualityColor(false, get.quality, get.nickName) + "*" + count + "\n";
+            if (rewardItem != null && rewardItem.id != "6001362") tipstr += HelloBmob.manager.GetQualityColor(false, rewardItem.quality, rewardItem.nickName) + "*" + count + "\n";
         }
 
-        int lv = 1;
+        int signMultiple = 1;
         string bag = "VIP" + cvip + "礼包";
         // Sign-in multiplier by tier: 0 to 2 give 1x, 3 to 5 give 2x, 6 to 8 give 3x, 9 to 11 give
         // 4x, 12 gives 5x. Tier 0's bag is the first-charge bag instead of "VIP0礼包".
         switch (cvip)
         {
             case 0:
-                lv = 1;
+                signMultiple = 1;
                 bag = "首充礼包";
                 break;
             case 1:
-                lv = 1;
+                signMultiple = 1;
                 break;
             case 2:
-                lv = 1;
+                signMultiple = 1;
                 break;
             case 3:
-                lv = 2;
+                signMultiple = 2;
                 break;
             case 4:
-                lv = 2;
+                signMultiple = 2;
                 break;
             case 5:
-                lv = 2;
+                signMultiple = 2;
                 break;
             case 6:
-                lv = 3;
+                signMultiple = 3;
                 break;
             case 7:
-                lv = 3;
+                signMultiple = 3;
                 break;
             case 8:
-                lv = 3;
+                signMultiple = 3;
                 break;
             case 9:
-                lv = 4;
+                signMultiple = 4;
                 break;
             case 10:
-                lv = 4;
+                signMultiple = 4;
                 break;
             case 11:
-                lv = 4;
+                signMultiple = 4;
                 break;
             case 12:
-                lv = 5;
+                signMultiple = 5;
                 break;
             default:
                 break;
@@ -367,22 +365,21 @@ public class Player : BasePlayer {
 
         if(show)
             {
-                Button view2 = UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/Get").GetComponent<Button>();
+                Button getButton = UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/Get").GetComponent<Button>();
                 // Listeners are cleared first because ShowVIP runs on every page change. Otherwise
                 // one click would run every earlier page's handler.
-                view2.onClick.RemoveAllListeners();
-            view2.onClick.AddListener(delegate() {
+                getButton.onClick.RemoveAllListeners();
+            getButton.onClick.AddListener(delegate() {
             // The claim marker "v<tier>ip" is added to getresources and checked again inside the
             // handler, so a second click cannot grant the bag twice. Tier 1 writes "v1ip"; tiers
             // 10 to 12 write "v10ip" and so on, which contain "v1" but not "v1ip".
             if(getresources.Contains("v" + cvip + "ip")) return;
                 getresources += "v" + cvip + "ip";
 
-                Item item2 = UIManager.manager.GetItem(bag);
-                UIManager.manager.knapsack.AddItem(item2);
-                int itemCount = 1;
+                Item bagItem = UIManager.manager.GetItem(bag);
+                UIManager.manager.knapsack.AddItem(bagItem);
             
-                HelloBmob.manager.ShowRollTip("获得" + HelloBmob.manager.GetQualityColor(false, item2.quality, item2.nickName) + "*" + itemCount);
+                HelloBmob.manager.ShowRollTip("获得" + HelloBmob.manager.GetQualityColor(false, bagItem.quality, bagItem.nickName) + "*1");
                 UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/Get").gameObject.SetActive(false);
             });
         }
@@ -402,7 +399,7 @@ public class Player : BasePlayer {
             {
                 // Column 28 of the tier's row is shown as the daily reward text. This branch runs
                 // only for cvip 0 to 12.
-                tipstr += "\n<color=orange>" + title + "特权</color>\n签到可获得" + lv + "倍奖励\n每日可领取:" + rewards[28];
+                tipstr += "\n<color=orange>" + title + "特权</color>\n签到可获得" + signMultiple + "倍奖励\n每日可领取:" + rewards[28];
             }
         UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel/Text").GetComponent<Text>().text = tipstr;
         UIManager.manager.tran.Find("Role/Blessing/VIPViewPanel").gameObject.SetActive(true);
@@ -634,9 +631,9 @@ public class Player : BasePlayer {
 
         // Artifact star rank 1..9 maps to a stat multiplier from 1.1 up to 2.9. Any other value
         // uses 1.
-        int t = (int)artifact;
+        int stars = (int)artifact;
         float per = 0;
-        switch (t)
+        switch (stars)
         {
             case 1: per = 1.1f; break;
             case 2: per = 1.2f; break;
@@ -649,15 +646,15 @@ public class Player : BasePlayer {
             case 9: per = 2.9f; break;
             default: per = 1f; break;
         }
-        int artifact2 =(int)StartBattle.player.artifact2;
-        if (artifact2 > 0)
+        int stage =(int)StartBattle.player.artifact2;
+        if (stage > 0)
         {
-            // A second-stage artifact replaces the star multiplier entirely. Example: artifact2 =
-            // 2 and t = 9 gives 2*2.9 + 9*0.29 = 8.41.
-            per = artifact2 * 2.9f + t * 0.29f;
+            // A second-stage artifact replaces the star multiplier entirely. Example: stage =
+            // 2 and stars = 9 gives 2*2.9 + 9*0.29 = 8.41.
+            per = stage * 2.9f + stars * 0.29f;
         }
 
-        equipment.nickName = (artifact2 > 0 ? "+" + artifact2 : string.Empty) + items[2];
+        equipment.nickName = (stage > 0 ? "+" + stage : string.Empty) + items[2];
         equipment.attack = float.Parse(items[8]) * per;
         equipment.hitRate = float.Parse(items[9]) * per;
         equipment.crit = float.Parse(items[10]) * per;
@@ -671,9 +668,9 @@ public class Player : BasePlayer {
         // same in all four builders.
         equipment.staminaPoint = float.Parse(items[16]) * per;
         equipment.allPoint = float.Parse(items[18]) * per;
-        // Shows t filled and 9-t empty stars. Example: t = 3 gives ★★★☆☆☆☆☆☆. A t above 9 makes
-        // the PadLeft width negative, which throws.
-        equipment.qualityName = string.Empty.PadLeft(t, '★') + string.Empty.PadLeft(9 - t, '☆');
+        // Shows stars filled and 9-stars empty stars. Example: stars = 3 gives ★★★☆☆☆☆☆☆. A value
+        // above 9 makes the PadLeft width negative, which throws.
+        equipment.qualityName = string.Empty.PadLeft(stars, '★') + string.Empty.PadLeft(9 - stars, '☆');
         equipment.critTime = float.Parse(items[19]) * per;
         equipment.hpPercent = float.Parse(items[21]) * per;
         equipment.critRisistance = float.Parse(items[33]) * per;
@@ -726,14 +723,14 @@ public class Player : BasePlayer {
         float per = 1;
         // The hidden weapon row is lv/10+1, so level 35 reads row 4. Above 100 it fixes row 11 and
         // scales by lv*0.011. Example: level 150 gives per 1.65.
-        int hind = lv / 10 + 1;
+        int row = lv / 10 + 1;
         if (lv > 100)
         {
-            hind = 11;
+            row = 11;
             per = lv * 0.011f;
         }
 
-        string[] items2 = Resources.Load<TextAsset>("Config/Special_Base2").text.Split('#')[hind].Split(',');
+        string[] items2 = Resources.Load<TextAsset>("Config/Special_Base2").text.Split('#')[row].Split(',');
         Equipment equipment = new Equipment();
         equipment.level = lv;
         // The name comes from row lv/100+2. Below 100 that is row 2, from 100 to 199 it is row 3.
@@ -798,14 +795,14 @@ public class Player : BasePlayer {
         float per = 1;
         // The costume rows start 10 rows after the hidden weapon's, using lv/10+11. Above level
         // 100 they fix row 21.
-        int hind = lv / 10 + 11;
+        int row = lv / 10 + 11;
         if (lv > 100)
         {
-            hind = 11 + 10;
+            row = 11 + 10;
             per = lv * 0.011f;
         }
 
-        string[] items2 = Resources.Load<TextAsset>("Config/Special_Base2").text.Split('#')[hind].Split(',');
+        string[] items2 = Resources.Load<TextAsset>("Config/Special_Base2").text.Split('#')[row].Split(',');
         Equipment equipment = new Equipment();
         equipment.level = lv;
         string name = Resources.Load<TextAsset>("Config/Special_Base2").text.Split('#')[lv / 100 + 11 + 1].Split(',')[2];
@@ -840,14 +837,14 @@ public class Player : BasePlayer {
         float per = 1;
         // The mount rows start 20 rows after the hidden weapon's, using lv/10+21. Above level 100
         // they fix row 31.
-        int hind = lv / 10 + 21;
+        int row = lv / 10 + 21;
         if (lv > 100)
         {
-            hind = 31;
+            row = 31;
             per = lv * 0.011f;
         }
 
-        string[] items2 = Resources.Load<TextAsset>("Config/Special_Base2").text.Split('#')[hind].Split(',');
+        string[] items2 = Resources.Load<TextAsset>("Config/Special_Base2").text.Split('#')[row].Split(',');
         Equipment equipment = new Equipment();
         equipment.level = lv;
         string name = Resources.Load<TextAsset>("Config/Special_Base2").text.Split('#')[lv / 100 + 21 + 1].Split(',')[2];
@@ -976,9 +973,9 @@ public class Player : BasePlayer {
                 level ++;
                 Levelup();
             }
-            // Stored experience is clamped to maxExp*MAXEXP. Example: maxExp 1000 at rb 0 means
-            // exp cannot exceed 5000 while waiting at the cap.
-            if (exp > maxExp * MAXEXP) exp = maxExp * MAXEXP;
+            // Stored experience is clamped to maxExp*maxExpMultiple. Example: maxExp 1000 at rb 0
+            // means exp cannot exceed 5000 while waiting at the cap.
+            if (exp > maxExp * maxExpMultiple) exp = maxExp * maxExpMultiple;
         }
     }
     /// <summary>
@@ -1079,15 +1076,15 @@ public class Player : BasePlayer {
             case 6:
             case 8:
                 tip = "获得新手装备";
-                int hind = 0;
-                if (level == 1) hind = 0;
-                else if (level == 2) hind = 6;
-                else if (level == 4) hind = 7;
-                else if (level == 5) hind = 0;
-                else if (level == 6) hind = 4;
-                else if (level == 8) hind = 3;
+                int slot = 0;
+                if (level == 1) slot = 0;
+                else if (level == 2) slot = 6;
+                else if (level == 4) slot = 7;
+                else if (level == 5) slot = 0;
+                else if (level == 6) slot = 4;
+                else if (level == 8) slot = 3;
                 // Levels 5 and 8 give two starter pieces: the extra piece type first, then the one
-                // chosen by hind.
+                // chosen by slot.
                 if (level == 5)
                 {
                     new Equipment().Customized(1, 260, -1);
@@ -1096,9 +1093,7 @@ public class Player : BasePlayer {
                 {
                     new Equipment().Customized(5, 260, -1);
                 }
-                Equipment equipment;
-                equipment = new Equipment();
-                equipment.Customized(hind, 260, -1);
+                new Equipment().Customized(slot, 260, -1);
 
                 break;
             case 10:
@@ -1576,12 +1571,12 @@ public class Player : BasePlayer {
         // up) can never meet them and always ends in the progress message.
         float killMonster = float.PositiveInfinity;
         float killBoss = float.PositiveInfinity;
-        string post = "无";
-        string post2 = "无";
-        string post3 = "无";
-        int post_count = 99999999;
-        int post2_count = 99999999;
-        int post3_count = 99999999;
+        string material1 = "无";
+        string material2 = "无";
+        string material3 = "无";
+        int material1Count = 99999999;
+        int material2Count = 99999999;
+        int material3Count = 99999999;
 
         string upLevel = "突破至";
         switch ((int)level)
@@ -1590,23 +1585,23 @@ public class Player : BasePlayer {
                 upLevel += "筑基";
                 killMonster = 20000;
                 killBoss = 30;
-                post = "小魔石";
-                post2 = "强化石";
-                post3 = "碎石头";
-                post_count = 50;
-                post2_count = 1;
-                post3_count = 360;
+                material1 = "小魔石";
+                material2 = "强化石";
+                material3 = "碎石头";
+                material1Count = 50;
+                material2Count = 1;
+                material3Count = 360;
                 break;
             case 89:
                 upLevel += "结丹";
                 killMonster = 150000;
                 killBoss = 200;
-                post = "极冰石胆";
-                post2 = "重铸石";
-                post3 = "空冥石";
-                post_count = 5;
-                post2_count = 5;
-                post3_count = 5;
+                material1 = "极冰石胆";
+                material2 = "重铸石";
+                material3 = "空冥石";
+                material1Count = 5;
+                material2Count = 5;
+                material3Count = 5;
                 break;
             case 119:
                 upLevel += "元婴";
@@ -1614,12 +1609,12 @@ public class Player : BasePlayer {
                 // endlessScore 60 gives 1,500,000 - 150,000 = 1,350,000.
                 killMonster = 1500000 - (endlessScore - 45) * 10000;
                 killBoss = 4200;
-                post = "天罚残页";
-                post2 = "龙血石";
-                post3 = "龙鳞";
-                post_count = 100;
-                post2_count = 100;
-                post3_count = 100;
+                material1 = "天罚残页";
+                material2 = "龙血石";
+                material3 = "龙鳞";
+                material1Count = 100;
+                material2Count = 100;
+                material3Count = 100;
                 break;
             case 149:
                 upLevel += "化神";
@@ -1640,14 +1635,14 @@ public class Player : BasePlayer {
                 HelloBmob.manager.QuestionLog(26, "你是怎么找到我的\n这不科学！");
                 return false;
         }
-        Item item1 = UIManager.manager.GetBagItem(post);
-        Item item2 = UIManager.manager.GetBagItem(post2);
-        Item item3 = UIManager.manager.GetBagItem(post3);
+        Item item1 = UIManager.manager.GetBagItem(material1);
+        Item item2 = UIManager.manager.GetBagItem(material2);
+        Item item3 = UIManager.manager.GetBagItem(material3);
         // Extra tasks depend on the current rebirth tier. rb 1 needs hidden weapon level 30 and
         // three hearts at 70; rb 2 needs eight hearts at 100 and endless floor 45.
-        switch ((int)rb)
+        switch (rb)
         {
-            case 1:
+            case Rebirth.One:
                 if (equipmentlist[11].level < 30)
                 {
                     HelloBmob.manager.ShowRollTip("转职任务1:需要将暗器等级提升至30级");
@@ -1659,7 +1654,7 @@ public class Player : BasePlayer {
                     return false;
                 }
                 break;
-            case 2:
+            case Rebirth.Two:
                 if (heart1.currentLevel < 100 || heart2.currentLevel < 100 || heart3.currentLevel < 100 || heart4.currentLevel < 100 || heart5.currentLevel < 100 || heart6.currentLevel < 100 || heart7.currentLevel < 100 || heart8.currentLevel < 100)
                 {
                     HelloBmob.manager.ShowRollTip("转职任务1:需要将前八本心法等级提升至100级");
@@ -1675,46 +1670,46 @@ public class Player : BasePlayer {
         }
         // All three materials must exist in the bag, and every count and kill total must meet its
         // threshold, before anything is spent.
-        if (item1 != null && item2 != null && item3 != null && killcount >= killMonster && killbosscount >= killBoss && item1.count >= post_count && item2.count >= post2_count && item3.count >= post3_count)
+        if (item1 != null && item2 != null && item3 != null && killcount >= killMonster && killbosscount >= killBoss && item1.count >= material1Count && item2.count >= material2Count && item3.count >= material3Count)
         {
             // The three material costs go through AddItem with false and the required counts. This
             // happens before rb is raised.
-            UIManager.manager.knapsack.AddItem(item1, false, post_count);
-            UIManager.manager.knapsack.AddItem(item2, false, post2_count);
-            UIManager.manager.knapsack.AddItem(item3, false, post3_count);
+            UIManager.manager.knapsack.AddItem(item1, false, material1Count);
+            UIManager.manager.knapsack.AddItem(item2, false, material2Count);
+            UIManager.manager.knapsack.AddItem(item3, false, material3Count);
             string tip1 = string.Empty;
             string tip2 = string.Empty;
-            switch ((int)rb)
+            switch (rb)
             {
-                case 0:
+                case Rebirth.Zero:
                     rb = Rebirth.One;
                     heart2.use = true;
                     tip1 = "转职成功，学会一转心法" + heart2.nickName;
                     tip2 = "转职成功，获得一转属性加成";
                     break;
-                case 1:
+                case Rebirth.One:
                     rb = Rebirth.Two;
                     heart4.use = true;
                     tip1 = "转职成功，学会二转心法" + heart4.nickName;
                     tip2 = "转职成功，获得二转属性加成";
                     break;
-                case 2:
+                case Rebirth.Two:
                     rb = Rebirth.Three;
                     tip2 = "转职成功，获得三转属性加成";
                     break;
-                case 3:
+                case Rebirth.Three:
                     rb = Rebirth.Four;
                     break;
-                case 4:
+                case Rebirth.Four:
                     rb = Rebirth.Five;
                     break;
-                case 5:
+                case Rebirth.Five:
                     rb = Rebirth.Six;
                     break;
-                case 6:
+                case Rebirth.Six:
                     rb = Rebirth.Seven;
                     break;
-                case 7:
+                case Rebirth.Seven:
                     rb = Rebirth.Eight;
                     break;
                 default:
@@ -1733,20 +1728,20 @@ public class Player : BasePlayer {
             // catch shows a plain-text version using the configured names.
             try
             {
-                Item item4 = UIManager.manager.GetBagItem("魂魄");
-                Item item5 = UIManager.manager.GetBagItem("魔核");
+                Item soulItem = UIManager.manager.GetBagItem("魂魄");
+                Item coreItem = UIManager.manager.GetBagItem("魔核");
                 HelloBmob.manager.ShowTip(upLevel + "需要获得\n"
-                    + HelloBmob.manager.GetQualityColor(false, item4.quality, item4.nickName) + ":" + StartBattle.player.killcount + "/" + killMonster + "\n"
-                    + HelloBmob.manager.GetQualityColor(false, item5.quality, item5.nickName) + ":" + StartBattle.player.killbosscount + "/" + killBoss + "\n"
-                    + HelloBmob.manager.GetQualityColor(false, item1.quality, item1.nickName) + ":" + (item1 == null ? 0 : item1.count) + "/" + post_count + "\n"
-                    + HelloBmob.manager.GetQualityColor(false, item2.quality, item2.nickName) + ":" + (item2 == null ? 0 : item2.count) + "/" + post2_count + "\n"
-                    + HelloBmob.manager.GetQualityColor(false, item3.quality, item3.nickName) + ":" + (item3 == null ? 0 : item3.count) + "/" + post3_count, false);
+                    + HelloBmob.manager.GetQualityColor(false, soulItem.quality, soulItem.nickName) + ":" + StartBattle.player.killcount + "/" + killMonster + "\n"
+                    + HelloBmob.manager.GetQualityColor(false, coreItem.quality, coreItem.nickName) + ":" + StartBattle.player.killbosscount + "/" + killBoss + "\n"
+                    + HelloBmob.manager.GetQualityColor(false, item1.quality, item1.nickName) + ":" + (item1 == null ? 0 : item1.count) + "/" + material1Count + "\n"
+                    + HelloBmob.manager.GetQualityColor(false, item2.quality, item2.nickName) + ":" + (item2 == null ? 0 : item2.count) + "/" + material2Count + "\n"
+                    + HelloBmob.manager.GetQualityColor(false, item3.quality, item3.nickName) + ":" + (item3 == null ? 0 : item3.count) + "/" + material3Count, false);
 
                 HelloBmob.manager.go.GetComponentInChildren<Text>().color = Color.white;
             }
             catch
             {
-                HelloBmob.manager.ShowTip(upLevel + "需要获得\n魂魄:" + StartBattle.player.killcount + "/" + killMonster + "\n魔核:" + StartBattle.player.killbosscount + "/" + killBoss + "\n" + post + ":" + (item1 == null ? 0 : item1.count) + "/" + post_count + "\n" + post2 + ":" + (item2 == null ? 0 : item2.count) + "/" + post2_count + "\n" + post3 + ":" + (item3 == null ? 0 : item3.count) + "/" + post3_count, false);
+                HelloBmob.manager.ShowTip(upLevel + "需要获得\n魂魄:" + StartBattle.player.killcount + "/" + killMonster + "\n魔核:" + StartBattle.player.killbosscount + "/" + killBoss + "\n" + material1 + ":" + (item1 == null ? 0 : item1.count) + "/" + material1Count + "\n" + material2 + ":" + (item2 == null ? 0 : item2.count) + "/" + material2Count + "\n" + material3 + ":" + (item3 == null ? 0 : item3.count) + "/" + material3Count, false);
             }
             return false;
         }
