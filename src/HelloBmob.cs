@@ -49,7 +49,7 @@ public class HelloBmob : MonoBehaviour
 
     public static MyBmobUser mbu; //服务器数据
     public static MyBmobUser notice; //服务器数据
-    private string mbbbb;
+    private string rankCloud;
 
 
     public int md5;
@@ -96,17 +96,17 @@ public class HelloBmob : MonoBehaviour
 
     private void Signup()
     {
-        var zzz = new MyBmobUser();
-        zzz.username = myaccount;
-        zzz.password = mainpassword;
-        zzz.rankce = 0;
-        zzz.rankanswer = 0;
-        zzz.rankendless = 0;
-        zzz.ranklevel = 0;
-        zzz.rankpvp = 0;
-        zzz.email = zzz.username + "5@QQ.cOM";
-        zzz.notice = "QQ_" + Application.version + Application.platform;
-        Bmob.Signup(zzz, (resp, exception) =>
+        var user = new MyBmobUser();
+        user.username = myaccount;
+        user.password = mainpassword;
+        user.rankce = 0;
+        user.rankanswer = 0;
+        user.rankendless = 0;
+        user.ranklevel = 0;
+        user.rankpvp = 0;
+        user.email = user.username + "5@QQ.cOM";
+        user.notice = "QQ_" + Application.version + Application.platform;
+        Bmob.Signup(user, (resp, exception) =>
         {
             if (exception != null)
             {
@@ -216,7 +216,7 @@ public class HelloBmob : MonoBehaviour
         {
             UIManager.manager.tran.Find("TopPanel/RankingPanel/Text").GetComponent<Text>().text = "排行榜-" + prefix;
             UIManager.manager.ranklist.ranktype = rankType; //用于排行榜切换
-            UIManager.manager.ranklist.Open(mbbbb);
+            UIManager.manager.ranklist.Open(rankCloud);
             return;
         }
 
@@ -228,10 +228,10 @@ public class HelloBmob : MonoBehaviour
                 return;
             }
 
-            mbbbb = resp.readCloud;
+            rankCloud = resp.readCloud;
             UIManager.manager.tran.Find("TopPanel/RankingPanel/Text").GetComponent<Text>().text = "排行榜-" + prefix;
             UIManager.manager.ranklist.ranktype = rankType; //用于排行榜切换
-            UIManager.manager.ranklist.Open(mbbbb);
+            UIManager.manager.ranklist.Open(rankCloud);
         });
     }
 
@@ -246,7 +246,7 @@ public class HelloBmob : MonoBehaviour
                 return;
             }
 
-            var p2 = Regex.Split(EncryptionCode.DecryptionRank(resp.readCloud), "#######", RegexOptions.IgnoreCase);
+            var sections = Regex.Split(EncryptionCode.DecryptionRank(resp.readCloud), "#######", RegexOptions.IgnoreCase);
             //unity字符串切分，//P.S. Regex是正则表达式的意思
             var str = string.Empty;
             var v = 0;
@@ -302,91 +302,91 @@ public class HelloBmob : MonoBehaviour
                     case RankType.RankLevel:
                         prefix = "等级榜";
                         v = 0;
-                        str = p2[v];
+                        str = sections[v];
                         break;
                     case RankType.RankCe:
                         prefix = "战力榜";
                         v = 1;
-                        str = p2[v];
+                        str = sections[v];
                         break;
                     case RankType.RankAnswer:
                         prefix = "无尽榜";
                         v = 2;
-                        str = p2[v];
+                        str = sections[v];
                         break;
                     case RankType.RankPVP:
                         prefix = "天梯榜";
                         v = 3;
-                        str = p2[v];
+                        str = sections[v];
                         break;
                     case RankType.RankEndless:
                         prefix = "百人道场";
                         v = 4;
-                        str = p2[v];
+                        str = sections[v];
                         break;
                 }
 
-                var p = Regex.Split(str, "(?<=})PPP", RegexOptions.IgnoreCase);
-                int lenght = p.Length > maxRANK ? maxRANK : p.Length;
-                if (lenght < 90)
+                var entries = Regex.Split(str, "(?<=})PPP", RegexOptions.IgnoreCase);
+                int length = entries.Length > maxRANK ? maxRANK : entries.Length;
+                if (length < 90)
                 {
                     ShowRollTip("排行榜人数须大于90人才可领取");
                     return;
                 }
 
-                for (var j = 0; j < lenght; j++)
+                for (var j = 0; j < length; j++)
                 {
-                    var ta = JsonUtility.FromJson(p[j], typeof(RankPlayer)) as RankPlayer;
-                    if (j >= 99 || (ta != null && ta.id == StartBattle.player.id))
+                    var rankPlayer = JsonUtility.FromJson(entries[j], typeof(RankPlayer)) as RankPlayer;
+                    if (j >= 99 || (rankPlayer != null && rankPlayer.id == StartBattle.player.id))
                     {
                         //自己的名次，或者大于等于100名
-                        var pm = j + 1;
+                        var place = j + 1;
                         var index = 30; //第一名领取1号，以此类推
-                        if (pm < 20)
+                        if (place < 20)
                         {
                             index = j;
                         }
-                        else if (pm >= 20 && pm < 25)
+                        else if (place >= 20 && place < 25)
                         {
                             index = 19;
                         }
-                        else if (pm >= 25 && pm < 30)
+                        else if (place >= 25 && place < 30)
                         {
                             index = 20;
                         }
-                        else if (pm >= 30 && pm < 35)
+                        else if (place >= 30 && place < 35)
                         {
                             index = 21;
                         }
-                        else if (pm >= 35 && pm < 40)
+                        else if (place >= 35 && place < 40)
                         {
                             index = 22;
                         }
-                        else if (pm >= 40 && pm < 45)
+                        else if (place >= 40 && place < 45)
                         {
                             index = 23;
                         }
-                        else if (pm >= 45 && pm < 50)
+                        else if (place >= 45 && place < 50)
                         {
                             index = 24;
                         }
-                        else if (pm >= 50 && pm < 60)
+                        else if (place >= 50 && place < 60)
                         {
                             index = 25;
                         }
-                        else if (pm >= 60 && pm < 70)
+                        else if (place >= 60 && place < 70)
                         {
                             index = 26;
                         }
-                        else if (pm >= 70 && pm < 80)
+                        else if (place >= 70 && place < 80)
                         {
                             index = 27;
                         }
-                        else if (pm >= 80 && pm < 90)
+                        else if (place >= 80 && place < 90)
                         {
                             index = 28;
                         }
-                        else if (pm >= 90 && pm < 100)
+                        else if (place >= 90 && place < 100)
                         {
                             index = 29;
                         }
@@ -398,7 +398,7 @@ public class HelloBmob : MonoBehaviour
                         var item = UIManager.manager.GetItem("6001336");
                         int count = rewardlist[index];
                         UIManager.manager.knapsack.AddItem(item, true, count / 500);
-                        ShowRollTip("获得" + prefix + "第" + pm + "名奖励:" + GetQualityColor(false, item.quality, item.nickName) + "*" + (count / 500));
+                        ShowRollTip("获得" + prefix + "第" + place + "名奖励:" + GetQualityColor(false, item.quality, item.nickName) + "*" + (count / 500));
                         break;
                     }
                 }
@@ -459,18 +459,18 @@ public class HelloBmob : MonoBehaviour
     /// </summary>
     public void CheckVersion(bool check,bool sign = false)
     {
-        var l = GetComponent<Loading>();
-        if (l == null && !check)
+        var loading = GetComponent<Loading>();
+        if (loading == null && !check)
         {
             return; //主页面检测版本
         }
 
         //检测云端版本
-        Bmob.Login<MyBmobUser>(mainaccount, mainpassword, (resp2, exception2) =>
+        Bmob.Login<MyBmobUser>(mainaccount, mainpassword, (resp, exception) =>
         {
-            if (exception2 != null)
+            if (exception != null)
             {
-                if (exception2.ToString().Contains("半小时"))
+                if (exception.ToString().Contains("半小时"))
                 {
                     QuestionLog(11, "正在排队中。。。");
                 }
@@ -478,36 +478,36 @@ public class HelloBmob : MonoBehaviour
                 return;
             }
 
-            notice = resp2;
+            notice = resp;
             if (sign)
             {
                 Camera.main.GetComponent<GetNetTime>().Sign();
             }
 
-            Check(resp2, l, check, sign);
+            Check(resp, loading, check, sign);
         });
     }
 
-    private void Check(MyBmobUser resp2, Loading l, bool check,bool sign = false)
+    private void Check(MyBmobUser resp2, Loading loading, bool check,bool sign = false)
     {
-        var uri = float.Parse(resp2.version.Replace(".", string.Empty));
-        var current = float.Parse(Application.version.Replace(".", string.Empty));
-        var c = uri - current;
-        if (c >= 0 && c <= 3) //差值在0到3之间可以继续进入游戏
+        var serverVersion = float.Parse(resp2.version.Replace(".", string.Empty));
+        var localVersion = float.Parse(Application.version.Replace(".", string.Empty));
+        var versionGap = serverVersion - localVersion;
+        if (versionGap >= 0 && versionGap <= 3) //差值在0到3之间可以继续进入游戏
         {
-            if (l != null)
+            if (loading != null)
             {
-                l.enabled = true;
+                loading.enabled = true;
             }
         }
-        else if (c < 0)
+        else if (versionGap < 0)
         {
             oldversion = true;
             StartCoroutine(ShowNotice(transform));
             Wait("版本异常");
         }
 
-        if (c > 0)
+        if (versionGap > 0)
         {
             Wait("当前版本为" + Application.version + "\n<color=red>最新版本为" + resp2.version + "</color>");
             var r = go.transform.Find("Other").GetComponent<Button>();
@@ -517,7 +517,7 @@ public class HelloBmob : MonoBehaviour
             r.onClick.AddListener(UpDateFile);
         }
 
-        if (c > 3)
+        if (versionGap > 3)
         {
             oldversion = true;
             StartCoroutine(ShowNotice(transform));
@@ -529,7 +529,7 @@ public class HelloBmob : MonoBehaviour
             r.GetComponentInChildren<Text>().text = "下载";
             r.onClick.AddListener(UpDateFile);
         }
-        else if (c == 0 && check && !sign)
+        else if (versionGap == 0 && check && !sign)
         {
             ShowTip("已经是最新版本");
         }
@@ -542,7 +542,7 @@ public class HelloBmob : MonoBehaviour
     }
 
     //保存游戏,在改变登陆账号的时候可能会出错
-    public void SaveGame(string v1, string v2, string v3)
+    public void SaveGame(string playerData, string equipmentData, string itemData)
     {
         if (oldversion)
         {
@@ -607,9 +607,9 @@ public class HelloBmob : MonoBehaviour
             db.currentSave++;
 
             resp.readCloud = JsonUtility.ToJson(db);
-            resp.playerdata = v1;
-            resp.playerdata2 = v2;
-            resp.playerdata3 = v3;
+            resp.playerdata = playerData;
+            resp.playerdata2 = equipmentData;
+            resp.playerdata3 = itemData;
             //保存的时候才有写入排行榜
             var p = StartBattle.player;
             if (p.ce < 7000000 && p.level < 150 && StartBattle.player.endlessScore>5)
@@ -794,15 +794,15 @@ public class HelloBmob : MonoBehaviour
             rolltip = pool.Dequeue();
         }
 
-        var vvv = Camera.main.WorldToViewportPoint(new Vector3(0, Screen.height / 2));
-        rolltip.GetComponent<RectTransform>().localPosition = vvv;
+        var startPosition = Camera.main.WorldToViewportPoint(new Vector3(0, Screen.height / 2));
+        rolltip.GetComponent<RectTransform>().localPosition = startPosition;
         rolltip.gameObject.SetActive(true);
         UIManager.manager.UseText(rolltip.GetComponentInChildren<Text>(), content);
         startlist.Enqueue(rolltip);
-        StartCoroutine(ToEndTip(vvv));
+        StartCoroutine(ToEndTip(startPosition));
 
-        var wordvvv = Camera.main.ViewportToWorldPoint(vvv).y + 100;
-        rolltip.DOMoveY(wordvvv, 0.5f);
+        var targetY = Camera.main.ViewportToWorldPoint(startPosition).y + 100;
+        rolltip.DOMoveY(targetY, 0.5f);
         Log(content);
     }
 
@@ -854,46 +854,43 @@ public class HelloBmob : MonoBehaviour
     }
 
 
-    private void ShowLog(List<string> li)
+    private void ShowLog(List<string> lines)
     {
         var result = string.Empty;
-        var lineCount = li.Count;
-        var sb = string.Empty;
-        for (var j = 0; j < li.Count; j++)
+        var lineCount = lines.Count;
+        for (var j = 0; j < lines.Count; j++)
         {
-            sb = li[j];
-            result += sb;
+            result += lines[j];
         }
 
         var text = UIManager.manager.tran.Find("Fight/BigLog/Viewport/Content/Text").GetComponent<Text>();
         if (text.cachedTextGenerator.verts.Count>63000)
         {
             //长度超了，直接裁剪50%
-            for (var j = li.Count/2; j >0;j--)
+            for (var j = lines.Count/2; j >0;j--)
             {
-                li.RemoveAt(0);
+                lines.RemoveAt(0);
             }
-            result = string.Concat(li);
+            result = string.Concat(lines);
         }
         
         
         text.text = result;
 
-        var lineCache = text.cachedTextGenerator.lineCount;
-        lineCount = lineCache;
-        if (li.Count > lineCount)
+        lineCount = text.cachedTextGenerator.lineCount;
+        if (lines.Count > lineCount)
         {
-            lineCount = li.Count;
+            lineCount = lines.Count;
         }
 
         if (lineCount > 22)
         {
-            var rectans = UIManager.manager.tran.Find("Fight/BigLog/Viewport/Content").GetComponent<RectTransform>();
+            var content = UIManager.manager.tran.Find("Fight/BigLog/Viewport/Content").GetComponent<RectTransform>();
             var max = Vector2.zero;
             max.y = getMaxHeight(lineCount);
-            rectans.sizeDelta = max;
+            content.sizeDelta = max;
             max.y -= Screen.height / 2;
-            rectans.localPosition = max;
+            content.localPosition = max;
         }
     }
     
@@ -906,11 +903,11 @@ public class HelloBmob : MonoBehaviour
     {
         loglist.Clear();
         Log("清理完毕");
-        var rectans = UIManager.manager.tran.Find("Fight/BigLog/Viewport/Content").GetComponent<RectTransform>();
+        var content = UIManager.manager.tran.Find("Fight/BigLog/Viewport/Content").GetComponent<RectTransform>();
         var max = Vector2.zero;
-        rectans.localPosition = max;
+        content.localPosition = max;
         max.y = 830;
-        rectans.sizeDelta = max;
+        content.sizeDelta = max;
     }
 
 
@@ -959,8 +956,8 @@ public class HelloBmob : MonoBehaviour
         //查询CDK账号的数据
         bmobQuery.WhereEqualTo("username", "redeem_operator");
         //执行查询方法
-        var BmobUnity = GameObject.Find("GameObjectBU").transform.Find("GameObjectCDK").GetComponent<BmobUnity>();
-        BmobUnity.Find<MyBmobUser>("_User", bmobQuery,
+        var cdkBmob = GameObject.Find("GameObjectBU").transform.Find("GameObjectCDK").GetComponent<BmobUnity>();
+        cdkBmob.Find<MyBmobUser>("_User", bmobQuery,
             (resp, exception) =>
             {
                 if (exception != null)
@@ -1022,12 +1019,11 @@ public class HelloBmob : MonoBehaviour
         #endregion
     }
 
-    public string GetQualityColor(bool onlyPrefix, float q, string nick = null)
+    public string GetQualityColor(bool onlyPrefix, float quality, string nick = null)
     {
-        var str = string.Empty;
         string color;
-        var hou = "</color>";
-        switch ((int) q)
+        var closeTag = "</color>";
+        switch ((int) quality)
         {
             case 1:
                 color = "<color=#808a87>";
@@ -1072,8 +1068,7 @@ public class HelloBmob : MonoBehaviour
         }
 
 
-        str = color + nick + hou;
-        return str;
+        return color + nick + closeTag;
     }
 
     private void ParseCDK(string cdk, string jsons)
@@ -1149,8 +1144,8 @@ public class HelloBmob : MonoBehaviour
                 for (var k = 0; k < rewardItemId.Count; k++)
                 {
                     var m = rewardItemId[k];
-                    var i = list.FirstOrDefault(t => t.id == m);
-                    if (i == null)
+                    var bagItem = list.FirstOrDefault(t => t.id == m);
+                    if (bagItem == null)
                     {
                         //包袋没有这个物品
                         itemBagCount++;
@@ -1198,8 +1193,8 @@ public class HelloBmob : MonoBehaviour
                 if (rewardItemId.Count > 0 && first)
                 {
                     //只有物品也存在才写入购买日志
-                    var value = StartBattle.player.GetBuylog();
-                    value.cdk++;
+                    var buyLog = StartBattle.player.GetBuylog();
+                    buyLog.cdk++;
                 }
 
                 StartBattle.player.reward.Add(cdkmd5);
@@ -1274,9 +1269,9 @@ public class HelloBmob : MonoBehaviour
                 if (TEST() || log)
                 {
                     CreateFile cfile = new CreateFile();
-                    cfile.WriteFileByLine("C:\\Users\\Administrator\\Documents\\Clear\\AAA"+ttt+".txt",resp.readCloud);
+                    cfile.WriteFileByLine("C:\\Users\\Administrator\\Documents\\Clear\\AAA"+dumpIndex+".txt",resp.readCloud);
                     ShowRollTip("已经记录");
-                    ttt++;
+                    dumpIndex++;
                 }
 
                 Bmob.UpdateUser(resp.objectId, resp, resp.sessionToken, (updateResp, updateException) =>
@@ -1296,7 +1291,7 @@ public class HelloBmob : MonoBehaviour
         }
     }
 
-    private int ttt = 0;
+    private int dumpIndex = 0;
     private void Rank(RankType rankType, MyBmobUser resp, string[] str)
     {
         var list = new List<RankPlayer>(); //取值的地方
@@ -1334,17 +1329,17 @@ public class HelloBmob : MonoBehaviour
         }
 
 
-        var p = Regex.Split(json, "(?<=})PPP", RegexOptions.IgnoreCase);
-        var lenght = p.Length > maxRANK ? maxRANK : p.Length;
-        for (var i = 0; i < lenght; i++)
+        var entries = Regex.Split(json, "(?<=})PPP", RegexOptions.IgnoreCase);
+        var length = entries.Length > maxRANK ? maxRANK : entries.Length;
+        for (var i = 0; i < length; i++)
         {
-            if (string.IsNullOrEmpty(p[i]) || p[i].Length < 10)
+            if (string.IsNullOrEmpty(entries[i]) || entries[i].Length < 10)
             {
                 continue;
             }
 
-            var ta = JsonUtility.FromJson(p[i], typeof(RankPlayer)) as RankPlayer;
-            list.Add(ta);
+            var entry = JsonUtility.FromJson(entries[i], typeof(RankPlayer)) as RankPlayer;
+            list.Add(entry);
         }
 
         float lastValue = 0f;
@@ -1379,10 +1374,10 @@ public class HelloBmob : MonoBehaviour
                 return;
             }
             var rp = new RankPlayer(StartBattle.player);
-            var dp = list.FirstOrDefault(t => t.id == rp.id);
-            if (dp != null)
+            var oldEntry = list.FirstOrDefault(t => t.id == rp.id);
+            if (oldEntry != null)
             {
-                list.Remove(dp);
+                list.Remove(oldEntry);
             }
 
             list.Add(rp);
@@ -1414,7 +1409,7 @@ public class HelloBmob : MonoBehaviour
                 string line;
                 while ((line = sr.ReadLine()) != null)
                 {
-                    bannedidString += line.ToString();
+                    bannedidString += line;
                 }
 
                 sr.Close();
