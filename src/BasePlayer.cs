@@ -119,27 +119,27 @@ public class BasePlayer : BaseRole
     {
         // Config rows are split on '#', so row 0 is never used; rows 1 to 6 are the six classes
         // and each row is comma-separated, with per-point factors at columns 10 to 16.
-        string[] p = Resources.Load<TextAsset>("Config/PlayerArt").text.Split('#');
-        string[] s = null;
+        string[] artRows = Resources.Load<TextAsset>("Config/PlayerArt").text.Split('#');
+        string[] artRow = null;
         switch (this.art)
         {
             case Art.ShaoLin://少林
-                s = p[1].Split(',');
+                artRow = artRows[1].Split(',');
                 break;
             case Art.XingXiu://星宿
-                s = p[2].Split(',');
+                artRow = artRows[2].Split(',');
                 break;
             case Art.TianShan://天山
-                s = p[3].Split(',');
+                artRow = artRows[3].Split(',');
                 break;
             case Art.MingJiao://明教
-                s = p[4].Split(',');
+                artRow = artRows[4].Split(',');
                 break;
             case Art.MuRong://慕容
-                s = p[5].Split(',');
+                artRow = artRows[5].Split(',');
                 break;
             default://丐帮
-                s = p[6].Split(',');
+                artRow = artRows[6].Split(',');
                 break;
         }
         // Every total is reset first because the steps below only add to or multiply them;
@@ -269,13 +269,13 @@ public class BasePlayer : BaseRole
 
         // Base stat = skill factor × class factor × points; e.g. heart4 level 20 with factor 2 and
         // 100 strength gives 1.2 × 2 × 100 = 240 attack.
-        this.baseAttack = (1 + heart4.currentLevel * 0.01f) * float.Parse(s[10], CultureInfo.InvariantCulture) * this.strongPoint;
-        this.baseHp = (1 + heart6.currentLevel * 0.01f) * float.Parse(s[12], CultureInfo.InvariantCulture) * this.healthPoint;
-        this.baseDefence = (1 + heart5.currentLevel * 0.01f) * float.Parse(s[11], CultureInfo.InvariantCulture) * this.staminaPoint;
-        this.baseHitrate = float.Parse(s[13], CultureInfo.InvariantCulture) * this.bodyPoint;
-        this.baseDodge = float.Parse(s[14], CultureInfo.InvariantCulture) * this.bodyPoint;
-        this.baseCrit = float.Parse(s[15], CultureInfo.InvariantCulture) * this.bodyPoint;
-        this.baseCritRisistance = float.Parse(s[16], CultureInfo.InvariantCulture) * this.bodyPoint;
+        this.baseAttack = (1 + heart4.currentLevel * 0.01f) * float.Parse(artRow[10], CultureInfo.InvariantCulture) * this.strongPoint;
+        this.baseHp = (1 + heart6.currentLevel * 0.01f) * float.Parse(artRow[12], CultureInfo.InvariantCulture) * this.healthPoint;
+        this.baseDefence = (1 + heart5.currentLevel * 0.01f) * float.Parse(artRow[11], CultureInfo.InvariantCulture) * this.staminaPoint;
+        this.baseHitrate = float.Parse(artRow[13], CultureInfo.InvariantCulture) * this.bodyPoint;
+        this.baseDodge = float.Parse(artRow[14], CultureInfo.InvariantCulture) * this.bodyPoint;
+        this.baseCrit = float.Parse(artRow[15], CultureInfo.InvariantCulture) * this.bodyPoint;
+        this.baseCritRisistance = float.Parse(artRow[16], CultureInfo.InvariantCulture) * this.bodyPoint;
 
         // Totals use += because gems may already have added to attack, defence, hp and the others
         // during the gear loop.
@@ -287,35 +287,34 @@ public class BasePlayer : BaseRole
         this.crit += this.eCrit + this.baseCrit;
         this.critRisistance += this.eCritRisistance + this.baseCritRisistance;
 
-        // First-rebirth multipliers apply to totals that already include gear and gems; the switch
-        // uses the enum's number, so these cases assume ShaoLin..GaiBang map to 0..5.
+        // First-rebirth multipliers apply to totals that already include gear and gems.
         if (rbCount > 0)
         {
-            switch ((int)this.art)
+            switch (this.art)
             {
-                case 0://少林
+                case Art.ShaoLin://少林
                     this.hitRate *= 1.05f;
                     this.crit *= 1.05f;
                     break;
-                case 1://星宿
+                case Art.XingXiu://星宿
                     this.attack *= 1.07f;
                     this.defence *= 1.07f;
                     this.maxHp *= 1.07f;
                     break;
-                case 2://天山
+                case Art.TianShan://天山
                     this.attack *= 1.07f;
                     this.crit *= 1.05f;
                     break;
-                case 3://明教
+                case Art.MingJiao://明教
                     this.defence *= 1.105f;
                     this.maxHp *= 1.105f;
                     break;
-                case 4://慕容
+                case Art.MuRong://慕容
                     this.hitRate *= 1.04f;
                     this.dodge *= 1.04f;
                     this.crit *= 1.035f;
                     break;
-                case 5://丐帮
+                case Art.GaiBang://丐帮
                     this.dodge *= 1.02f;
                     this.attack *= 1.02f;
                     this.defence *= 1.02f;
@@ -331,29 +330,29 @@ public class BasePlayer : BaseRole
         // they are never scaled.
         if (rbCount > 2)
         {
-            switch ((int)this.art)
+            switch (this.art)
             {
-                case 0://少林
+                case Art.ShaoLin://少林
                     this.goldAttack += 5000;
                     this.goldDefence += 2316;
                     break;
-                case 1://星宿
+                case Art.XingXiu://星宿
                     this.woodAttack += 5000;
                     this.woodDefence += 2316;
                     break;
-                case 2://天山
+                case Art.TianShan://天山
                     this.waterAttack += 5000;
                     this.waterDefence += 2316;
                     break;
-                case 3://明教
+                case Art.MingJiao://明教
                     this.fireAttack += 5000;
                     this.fireDefence += 2316;
                     break;
-                case 4://慕容
+                case Art.MuRong://慕容
                     this.earthAttack += 5000;
                     this.earthDefence += 2316;
                     break;
-                case 5://丐帮
+                case Art.GaiBang://丐帮
                     this.goldAttack += 1600;
                     this.woodAttack += 1600;
                     this.waterAttack += 1600;

@@ -78,11 +78,11 @@ public class BaseRole : BaseItem
 	}
 	 
 	public  string GetStrengthenCount(){
-		string count  = String.Empty;
+		string text  = String.Empty;
 		if(this.strengthenCount >=2){
-			count="+"+this.strengthenCount.ToString("");
+			text="+"+this.strengthenCount.ToString("");
 		}
-		return count;
+		return text;
 	}
 	/// <summary>
 	/// Each Strengthen call appends a tag to nickName and multiplies, so calling it twice stacks
@@ -90,21 +90,21 @@ public class BaseRole : BaseItem
 	/// </summary>
 	public void StrengthenAttack (MonsterStrength ms, bool addexp = true)
 	{
-		float ratio = this.GetName (ms, "攻");
+		float ratio = this.TagName (ms, "攻");
 		this.attack *= ratio;
 		this.exp *= addexp ? ratio : 1;
 	}
 
 	public void StrengthenDefence (MonsterStrength ms, bool addexp = true)
 	{
-		float ratio = this.GetName (ms, "防");
+		float ratio = this.TagName (ms, "防");
 		this.defence *= ratio;
 		this.exp *= addexp ? ratio : 1;
 	}
 
 	public void StrengthenHp (MonsterStrength ms, bool addexp = true)
 	{
-		float ratio = this.GetName (ms, "体");
+		float ratio = this.TagName (ms, "体");
 		this.maxHp *= ratio;
 		// Health is refilled to the new maximum so the boosted monster starts full.
 		this.hp = this.maxHp;
@@ -113,7 +113,7 @@ public class BaseRole : BaseItem
 
 	public void StrengthenGold (MonsterStrength ms, bool addexp = true)
 	{
-		float ratio = this.GetName (ms, "金");
+		float ratio = this.TagName (ms, "金");
 		this.gold *= ratio;
 		this.exp *= addexp ? ratio : 1;
 	}
@@ -123,7 +123,7 @@ public class BaseRole : BaseItem
 	/// </summary>
 	public void StrengthenExp (MonsterStrength ms)
 	{
-		float ratio = this.GetName (ms, "经");
+		float ratio = this.TagName (ms, "经");
 		this.gold *= ratio;
 		this.exp *= ratio * 5;
 	}
@@ -132,33 +132,33 @@ public class BaseRole : BaseItem
 	/// Returns the ratio for a tier and tags the name in the same step; any tier not listed falls
 	/// to 2.33 with the 【强】 tag.
 	/// </summary>
-	private float GetName (MonsterStrength ms, string nick)
+	private float TagName (MonsterStrength ms, string tag)
 	{
 		float ratio;
 		switch (ms) {
 		case MonsterStrength.Normal:
 			ratio = 1.2f;
-			this.nickName = this.nickName + "[" + nick + "]";
+			this.nickName = this.nickName + "[" + tag + "]";
 			break;
 
 		case MonsterStrength.Commonly:
 			ratio = 1.5f;
-			this.nickName = this.nickName + "【" + nick + "】";
+			this.nickName = this.nickName + "【" + tag + "】";
 			break;
 
 		case MonsterStrength.SmallHead:
 			ratio = 1.95f;
-			this.nickName = this.nickName + "[强" + nick + "]";
+			this.nickName = this.nickName + "[强" + tag + "]";
 			break;
 
 		case MonsterStrength.EVIL:
 			ratio = 3.21f;
-			this.nickName = this.nickName + "[强" + nick + "]";
+			this.nickName = this.nickName + "[强" + tag + "]";
 			break;
 			
 		default:
 			ratio = 2.33f;
-			this.nickName = this.nickName + "【强" + nick + "】";
+			this.nickName = this.nickName + "【强" + tag + "】";
 			break;
 		}
 		return ratio;
@@ -170,8 +170,7 @@ public class BaseRole : BaseItem
 	public DateTime GetSignTime(){
 		string lastsigntime=this.log.signlist[this.log.signlist.Count-1];
 		lastsigntime=EncryptionCode.Decrypt(lastsigntime);
-		DateTime dt=Convert.ToDateTime(lastsigntime);
-		return dt;
+		return Convert.ToDateTime(lastsigntime);
 	}
 }
 /// <summary>
@@ -242,5 +241,5 @@ public class Item{
 	public bool lockItem=false;
 }
 [Serializable]
-public class CollcetionItem{
+public class CollectionItem{
 }
