@@ -13,8 +13,8 @@ public class GoldFinger : MonoBehaviour
         // Destroy removes only this component and waits until the frame ends, so the listeners
         // below are still registered.
         if (!HelloBmob.manager.TEST()) { UnityEngine.Object.Destroy(this); }
-        Slider silder = transform.Find("GoldFinger/Slider").GetComponent<Slider>();
-        silder.onValueChanged.AddListener(ChangeAlphaA);
+        Slider slider = transform.Find("GoldFinger/Slider").GetComponent<Slider>();
+        slider.onValueChanged.AddListener(ChangeAlpha);
         transform.Find("GoldFinger").gameObject.SetActive(false);
         player = StartBattle.player;
         // Buttons are bound by child index, so reordering the children changes which action each
@@ -38,9 +38,9 @@ public class GoldFinger : MonoBehaviour
 
         transform.Find("GoldFinger/GameObject").GetChild(3).GetComponent<Button>().onClick.AddListener(() =>
         {
-            string s = JsonUtility.ToJson(StartBattle.player);
+            string json = JsonUtility.ToJson(StartBattle.player);
             // Stores a JSON copy of the current player under P2; child 7 loads it back.
-            PlayerPrefs.SetString("P2", s);
+            PlayerPrefs.SetString("P2", json);
         });
         transform.Find("GoldFinger/GameObject").GetChild(4).GetComponent<Button>().onClick.AddListener(() =>
         {
@@ -75,9 +75,9 @@ public class GoldFinger : MonoBehaviour
 
         transform.Find("GoldFinger/GameObject").GetChild(10).GetComponent<Button>().onClick.AddListener(() =>
         {
-            Increment s = new Increment();
+            Increment increment = new Increment();
 
-            s.ChangeArt(2);
+            increment.ChangeArt(2);
         });
 
         transform.Find("GoldFinger/GameObject").GetChild(11).GetComponent<Button>().onClick.AddListener(() =>
@@ -154,8 +154,8 @@ public class GoldFinger : MonoBehaviour
         // G toggles the panel and always hides the stat editor.
         if (Input.GetKeyDown(KeyCode.G))
         {
-            GameObject gameObject = transform.Find("GoldFinger").gameObject;
-            gameObject.SetActive(!gameObject.activeSelf);
+            GameObject panel = transform.Find("GoldFinger").gameObject;
+            panel.SetActive(!panel.activeSelf);
             transform.Find("GoldFinger/Image2").gameObject.SetActive(false);
         }
 
@@ -172,11 +172,11 @@ public class GoldFinger : MonoBehaviour
     /// <summary>
     /// Slider values set the panel's alpha directly, so 0 is invisible and 1 is opaque.
     /// </summary>
-    private void ChangeAlphaA(float f)
+    private void ChangeAlpha(float alpha)
     {
         Image image = transform.Find("GoldFinger").GetComponent<Image>();
         Color color = image.color;
-        color.a = f;
+        color.a = alpha;
         image.color = color;
     }
 
@@ -217,21 +217,21 @@ public class GoldFinger : MonoBehaviour
         // Strips pasted line breaks so the id can match.
         id=id.Replace("\r\n", string.Empty).Replace("\n", string.Empty);
         Item item = UIManager.manager.GetItem(id, 1);
-        string s=string.Empty;
+        string message=string.Empty;
         // A null item means the id is unknown; either outcome is logged.
         if (item == null)
         {
-              s = "指定物品不存在";
+              message = "指定物品不存在";
 
         }
         else
         {
         
           UIManager.manager.knapsack.AddItem(item, true, 1);
-        s = "得到" + item.nickName;
+        message = "得到" + item.nickName;
 
         }
-        HelloBmob.manager.Log(s);
+        HelloBmob.manager.Log(message);
 
 
     }
@@ -240,43 +240,43 @@ public class GoldFinger : MonoBehaviour
     {
         // 1 becomes 0, and any other scale becomes 1.
         Time.timeScale = Time.timeScale == 1 ? 0 : 1;
-        Transform tTransform= UIManager.manager.tran.Find("GoldFinger/Image2");
+        Transform editor= UIManager.manager.tran.Find("GoldFinger/Image2");
         UIManager.manager.tran.Find("GoldFinger").gameObject.SetActive(true);
-        tTransform.gameObject.SetActive(true);
+        editor.gameObject.SetActive(true);
 
-        tTransform.Find("TestInput (1)/Text").GetComponent<Text>().text = "攻击";
-        InputField input1 = tTransform.Find("TestInput (1)/InputField").GetComponent<InputField>();
+        editor.Find("TestInput (1)/Text").GetComponent<Text>().text = "攻击";
+        InputField input1 = editor.Find("TestInput (1)/InputField").GetComponent<InputField>();
         // Values are shown as int, so fractional parts are lost when they are saved back.
         input1.text = ((int)StartBattle.player.attack).ToString();
 
 
 
-        tTransform.Find("TestInput (2)/Text").GetComponent<Text>().text = "防御";
-        InputField input2 = tTransform.Find("TestInput (2)/InputField").GetComponent<InputField>();
+        editor.Find("TestInput (2)/Text").GetComponent<Text>().text = "防御";
+        InputField input2 = editor.Find("TestInput (2)/InputField").GetComponent<InputField>();
         input2.text = ((int)StartBattle.player.defence).ToString();
 
 
-        tTransform.Find("TestInput (3)/Text").GetComponent<Text>().text = "HP";
-        InputField input3 = tTransform.Find("TestInput (3)/InputField").GetComponent<InputField>();
+        editor.Find("TestInput (3)/Text").GetComponent<Text>().text = "HP";
+        InputField input3 = editor.Find("TestInput (3)/InputField").GetComponent<InputField>();
         input3.text = ((int)StartBattle.player.hp).ToString();
 
-        tTransform.Find("TestInput (4)/Text").GetComponent<Text>().text = "MaxHP";
-        InputField input4 = tTransform.Find("TestInput (4)/InputField").GetComponent<InputField>();
+        editor.Find("TestInput (4)/Text").GetComponent<Text>().text = "MaxHP";
+        InputField input4 = editor.Find("TestInput (4)/InputField").GetComponent<InputField>();
         input4.text = ((int)StartBattle.player.maxHp).ToString();
 
-        tTransform.Find("TestInput (5)/Text").GetComponent<Text>().text = "精力";
-        InputField input5 = tTransform.Find("TestInput (5)/InputField").GetComponent<InputField>();
+        editor.Find("TestInput (5)/Text").GetComponent<Text>().text = "精力";
+        InputField input5 = editor.Find("TestInput (5)/InputField").GetComponent<InputField>();
         input5.text = ((int)StartBattle.player.energy).ToString();
 
-        tTransform.Find("TestInput (6)/Text").GetComponent<Text>().text = "等级";
-        InputField input6 = tTransform.Find("TestInput (6)/InputField").GetComponent<InputField>();
+        editor.Find("TestInput (6)/Text").GetComponent<Text>().text = "等级";
+        InputField input6 = editor.Find("TestInput (6)/InputField").GetComponent<InputField>();
         input6.text = ((int)StartBattle.player.level).ToString();
 
-        tTransform.Find("TestInput (7)/Text").GetComponent<Text>().text = "经验";
-        InputField input7 = tTransform.Find("TestInput (7)/InputField").GetComponent<InputField>();
+        editor.Find("TestInput (7)/Text").GetComponent<Text>().text = "经验";
+        InputField input7 = editor.Find("TestInput (7)/InputField").GetComponent<InputField>();
         input7.text = ((int)StartBattle.player.exp).ToString();
 
-        Button button = tTransform.Find("Button").GetComponent<Button>();
+        Button button = editor.Find("Button").GetComponent<Button>();
         // Open runs on every Space press; clearing the old listeners keeps a single handler on the
         // button.
         button.onClick.RemoveAllListeners();

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class Ranking : MonoBehaviour {
     public int currentPage;
     public RankType ranktype;
-    private string s;
+    private string rankText;
 
     private void Start() {
         transform.Find("Up").GetComponent<Button>().onClick.AddListener(() => {
@@ -72,47 +72,47 @@ public class Ranking : MonoBehaviour {
         string score = string.Empty;
         // The decrypted text holds one block per category, split on "#######", in the order level,
         // ce, answer, PVP, endless; fewer than five blocks throws here for the missing index.
-        string[] sarray = System.Text.RegularExpressions.Regex.Split(s, "#######", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-        string ss = string.Empty;
-        int count = 0;
+        string[] blocks = System.Text.RegularExpressions.Regex.Split(rankText, "#######", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        string block = string.Empty;
+        int blockIndex = 0;
         switch (ranktype) {
             case RankType.RankLevel:
-                count = 0;
-                ss = sarray[count];
+                blockIndex = 0;
+                block = blocks[blockIndex];
                 break;
             case RankType.RankCe:
-                count = 1;
-                ss = sarray[count];
+                blockIndex = 1;
+                block = blocks[blockIndex];
                 break;
             case RankType.RankAnswer:
-                count = 2;
-                ss = sarray[count];
+                blockIndex = 2;
+                block = blocks[blockIndex];
                 break;
             case RankType.RankPVP:
-                count = 3;
-                ss = sarray[count];
+                blockIndex = 3;
+                block = blocks[blockIndex];
                 break;
             case RankType.RankEndless:
-                count = 4;
-                ss = sarray[count];
+                blockIndex = 4;
+                block = blocks[blockIndex];
                 break;
         }
-        List<RankPlayer> players1 = new List<RankPlayer>();
+        List<RankPlayer> players = new List<RankPlayer>();
         // Players within a block are split on the "PPP" after each record; pieces of 20 characters
         // or fewer are treated as empty and skipped.
-        string[] sarray2 = System.Text.RegularExpressions.Regex.Split(ss, "(?<=})PPP", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-        foreach (string item in sarray2) {
-            if (item.Length > 20) {
-                players1.Add(JsonUtility.FromJson(item, typeof(RankPlayer)) as RankPlayer);
+        string[] records = System.Text.RegularExpressions.Regex.Split(block, "(?<=})PPP", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        foreach (string record in records) {
+            if (record.Length > 20) {
+                players.Add(JsonUtility.FromJson(record, typeof(RankPlayer)) as RankPlayer);
             }
         }
-        List<string> list1 = new List<string>();
+        List<string> shownNames = new List<string>();
         for (int i = start; i < end; i++) {
             // m numbers the RankItem slots 1 to 12 on screen, while i is the absolute index into
             // the list and gives the shown rank i + 1.
             m++;
-            if (i < players1.Count) {
-                RankPlayer rp = players1[i];
+            if (i < players.Count) {
+                RankPlayer rp = players[i];
                 if (rp == null) {
                     // A piece that parses to null still takes its rank slot, filled from a default
                     // Player.
@@ -145,21 +145,21 @@ public class Ranking : MonoBehaviour {
                 transform.Find("Ranklist/RankItem" + m + "/Level").GetComponent<Text>().text = (i + 1).ToString();
                 // Icon numbers of 200 or more load from the Girl folder and lower ones from Boy; a
                 // missing sprite falls back to ps/icon.
-                Sprite s = Resources.Load<Sprite>((rp.iconpath >= 200 ? "icon/Girl/" : "icon/Boy/") + rp.iconpath);
-                if (s == null) {
-                    s = Resources.Load<Sprite>("ps/icon");
+                Sprite icon = Resources.Load<Sprite>((rp.iconpath >= 200 ? "icon/Girl/" : "icon/Boy/") + rp.iconpath);
+                if (icon == null) {
+                    icon = Resources.Load<Sprite>("ps/icon");
                 }
-                transform.Find("Ranklist/RankItem" + m + "/Icon").GetComponent<Image>().sprite = s;
+                transform.Find("Ranklist/RankItem" + m + "/Icon").GetComponent<Image>().sprite = icon;
                 // A repeated nickname on the same page is cut to three characters if longer than
                 // four and tagged with its zero-based index, e.g. a repeat at index 5 becomes
                 // "abc[5]".
-                if (list1.Contains(rp.nickname)) {
+                if (shownNames.Contains(rp.nickname)) {
                     if (rp.nickname.Length > 4) {
                         rp.nickname = rp.nickname.Substring(0, 3);
                     }
                     rp.nickname += "[" + i + "]";
                 }
-                list1.Add(rp.nickname);
+                shownNames.Add(rp.nickname);
                 transform.Find("Ranklist/RankItem" + m + "/Name").GetComponent<Text>().text = rp.nickname;
                 transform.Find("Ranklist/RankItem" + m + "/Art").GetComponent<Text>().text = rp.artstr;
                 // Scores are parsed as float and truncated toward zero, so "12.9" shows as 12; a
@@ -185,9 +185,9 @@ public class Ranking : MonoBehaviour {
 
     public void Open(string str) {
         gameObject.SetActive(true);
-        // The decrypted text is kept in s so later page turns can reparse it without a new
+        // The decrypted text is kept in rankText so later page turns can reparse it without a new
         // download.
-        s = EncryptionCode.DecryptionRank(str);
+        rankText = EncryptionCode.DecryptionRank(str);
         // Opening a board, or switching to another, starts on its first page.
         Page(3);
     }

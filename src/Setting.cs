@@ -6,9 +6,9 @@ using UnityEngine.UI;
 public class Setting : MonoBehaviour {
 
     /// <summary>
-    /// 上一次关闭状态
+    /// 上一次点击的按钮名
     /// </summary>
-    private string previousExitState;
+    private string lastClickedName;
 
     public void Init() {
         transform.Find("Sign").GetComponent<Button>().onClick.AddListener(Sign);
@@ -29,11 +29,11 @@ public class Setting : MonoBehaviour {
             bool isTrue = false;
             // The first click only records the button name; saving happens when the same button is
             // clicked again with nothing else clicked in between.
-            if (!string.IsNullOrEmpty(previousExitState) && previousExitState == EventSystem.current.currentSelectedGameObject.name) {
+            if (!string.IsNullOrEmpty(lastClickedName) && lastClickedName == EventSystem.current.currentSelectedGameObject.name) {
                 isTrue = true;
             }
             if (isTrue) {
-                previousExitState = string.Empty;
+                lastClickedName = string.Empty;
                 UIManager.manager.SaveGame(true, true);
             } else {
                 LogUGUI();
@@ -48,11 +48,11 @@ public class Setting : MonoBehaviour {
             if (HelloBmob.manager.TEST()) {
                 isTrue = true;
             }
-            if (!string.IsNullOrEmpty(previousExitState) && previousExitState == EventSystem.current.currentSelectedGameObject.name) {
+            if (!string.IsNullOrEmpty(lastClickedName) && lastClickedName == EventSystem.current.currentSelectedGameObject.name) {
                 isTrue = true;
             }
             if (isTrue) {
-                previousExitState = string.Empty;
+                lastClickedName = string.Empty;
                 HelloBmob.manager.ReadGame();
             } else {
                 LogUGUI();
@@ -75,8 +75,8 @@ public class Setting : MonoBehaviour {
     public void Exit(bool sure) {
         // Passing true quits at once; otherwise quitting needs a second click on the same control
         // as the last recorded click.
-        bool isTrue = sure ? true : false;
-        if (!string.IsNullOrEmpty(previousExitState) && previousExitState == EventSystem.current.currentSelectedGameObject.name) {
+        bool isTrue = sure;
+        if (!string.IsNullOrEmpty(lastClickedName) && lastClickedName == EventSystem.current.currentSelectedGameObject.name) {
             isTrue = true;
         }
         if (isTrue) {
@@ -127,6 +127,6 @@ public class Setting : MonoBehaviour {
     private void LogUGUI() {
         // Every tracked click overwrites the stored name, so clicking any other tracked button
         // resets a pending confirmation.
-        previousExitState = EventSystem.current.currentSelectedGameObject.name;
+        lastClickedName = EventSystem.current.currentSelectedGameObject.name;
     }
 }

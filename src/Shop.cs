@@ -18,7 +18,7 @@ public class Shop : MonoBehaviour
     /// <summary>
     /// Snapshot of the item library taken in Register; OpenShop throws if called before Register.
     /// </summary>
-    List<Item> libray;
+    List<Item> library;
 
     public bool buySure = true;
 
@@ -44,7 +44,7 @@ public class Shop : MonoBehaviour
         tran.Find("UpFunction/FunctionBar_Shop/Other").GetComponent<Button>().onClick.AddListener(() => { OpenShop(7); });
 
 
-        libray = UIManager.manager.Loadconfig.library.Values.ToList();
+        library = UIManager.manager.Loadconfig.library.Values.ToList();
         // p = 2 and p = 3 page back and forward within the last category or sub-type; the -1
         // passed here is replaced by _bigtype.
         tran.Find("Shop/Up").GetComponent<Button>().onClick.AddListener(() => { OpenShop(-1, 2); });
@@ -88,45 +88,45 @@ public class Shop : MonoBehaviour
 
         for (int i = 0; i < poolShop.Count; i++)
         {
-            poolShop[i].gameObject.SetActive(false);
+            poolShop[i].SetActive(false);
         }
-        List<Item> sed = null;
+        List<Item> goods = null;
         if (small)
         {
             // Items whose getInShop is -1 are never listed.
-            sed = libray.FindAll(t => t.madeType == stype && t.getInShop != -1).ToList();
+            goods = library.FindAll(t => t.madeType == stype && t.getInShop != -1);
         }
         else
         {
-            sed = libray.FindAll(t => t.bigtype == bigtype && t.getInShop != -1).ToList();
+            goods = library.FindAll(t => t.bigtype == bigtype && t.getInShop != -1);
         }
 
-        int totlrow = sed.Count;
+        int itemCount = goods.Count;
 
         // An empty shelf returns before the pool, the paging buttons or the sub-type buttons are
         // updated, so every cell stays hidden.
-        if (totlrow < 1)
+        if (itemCount < 1)
         {
             HelloBmob.manager.ShowRollTip("当前货架已售空");
             return;
         }
 
 
-        int rowcount = 27;
+        int pageSize = 27;
 
         // Ceiling division, e.g. 28 items give 28/27+1 = 2 pages and 54 items give 3-1 = 2.
-        int totlpage = totlrow / rowcount + 1;
-        if (totlrow % rowcount == 0)
+        int pageCount = itemCount / pageSize + 1;
+        if (itemCount % pageSize == 0)
         {
-            totlpage--;
+            pageCount--;
         }
 
 
 
         // Clamps after stepping, so pressing Down on the last page or Up on the first stays put.
-        if (page > totlpage)
+        if (page > pageCount)
         {
-            page = totlpage;
+            page = pageCount;
         }
         else if (page < 1)
         {
@@ -136,13 +136,13 @@ public class Shop : MonoBehaviour
         bool up = false;
         bool down = false;
         // "Down" moves forward and "Up" moves back; on a single page both stay hidden.
-        if (totlpage > 1)
+        if (pageCount > 1)
         {
             if (page == 1)
             {
                 down = true;
             }
-            else if (page == totlpage)
+            else if (page == pageCount)
             {
                 up = true;
             }
@@ -156,34 +156,34 @@ public class Shop : MonoBehaviour
         transform.Find("Down").gameObject.SetActive(down);
 
 
-        int start = (page - 1) * rowcount;
-        int end = start + rowcount;
-        if (end > totlrow)
+        int start = (page - 1) * pageSize;
+        int end = start + pageSize;
+        if (end > itemCount)
         {
-            end = totlrow;
+            end = itemCount;
         }
 
         for (int i = start; i < end; i++)
         {
-            Item item = sed[i];
+            Item item = goods[i];
 
-            GameObject he = null;
+            GameObject cell = null;
             // Cells are indexed by absolute position, not by position on the page, so page 2 uses
             // cells 27 to 53 and creates them when first reached.
             if (i >= poolShop.Count)
             {
-                he = GameObject.Instantiate(Resources.Load<GameObject>("_ItemPrefab/KnapsackItem"), UIManager.manager.tran.Find("Shop/Viewport/Content").transform);
+                cell = GameObject.Instantiate(Resources.Load<GameObject>("_ItemPrefab/KnapsackItem"), UIManager.manager.tran.Find("Shop/Viewport/Content"));
             }
             else
             {
-                he = poolShop[i];
-                he.SetActive(true);
+                cell = poolShop[i];
+                cell.SetActive(true);
             }
 
-            UIManager.manager.UseText(he.transform.Find("Count"), string.Empty);
-            UIManager.manager.UseText(he.transform.Find("Text"), HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName));
+            UIManager.manager.UseText(cell.transform.Find("Count"), string.Empty);
+            UIManager.manager.UseText(cell.transform.Find("Text"), HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName));
 
-            Button button = he.GetComponent<Button>();
+            Button button = cell.GetComponent<Button>();
             // Cells are reused, so old handlers must be removed or one click would open several
             // items.
             button.onClick.RemoveAllListeners();
@@ -212,9 +212,9 @@ public class Shop : MonoBehaviour
                     BuyItem(item);
                 }); ;
             });
-            if (!poolShop.Contains(he))
+            if (!poolShop.Contains(cell))
             {
-                poolShop.Add(he);
+                poolShop.Add(cell);
             }
         }
         SelectType(bigtype);
@@ -303,12 +303,12 @@ public class Shop : MonoBehaviour
         UIManager.manager.SaveGame(false, true);
     }
 
-    void SelectType(int now)
+    void SelectType(int bigtype)
     {
         // Sub-types per big type; an unknown type leaves the list empty and hides every sub-type
         // button.
         List<int> types = new List<int>();
-        switch (now)
+        switch (bigtype)
         {
             case 2:
                 types = new List<int> { 21, 22, 27, 25 };
@@ -428,7 +428,7 @@ public class Shop : MonoBehaviour
                         break;
                 }
 
-                UIManager.manager.UseText(parent.GetChild(i).transform, n);
+                UIManager.manager.UseText(parent.GetChild(i), n);
 
                 Button bt = parent.GetChild(i).GetComponent<Button>();
                 bt.onClick.RemoveAllListeners();
