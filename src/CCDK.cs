@@ -106,16 +106,16 @@ public class CCDK : MonoBehaviour
         // reads listnp later, so it must be set here first.
         listnp = QueryObjectID(person.ObjectID);                                                                  //查询
         string reward = string.Empty;
-        int goldVipid = 6001482; 
+        int vipGiftBaseId = 6001482; 
         int vip = 0;
         if (listnp != null && listnp.Count > 0)
         {
             // The newest record is the one with the highest RMBCount. Its vip and RMBCount are
             // raised in memory only. With prior counts 0 and 1, this recharge gets RMBCount 2, and
             // a first recharge keeps 0.
-            Person p_max_rmb = listnp.OrderByDescending(t => t.RMBCount).ToList()[0];
-            vip = p_max_rmb.vip += 1;
-            person.RMBCount = p_max_rmb.RMBCount += 1;
+            Person latest = listnp.OrderByDescending(t => t.RMBCount).ToList()[0];
+            vip = latest.vip += 1;
+            person.RMBCount = latest.RMBCount += 1;
         }
         // An empty or invalid rate parses to 0 and is then forced to 1.
         int.TryParse(transform.Find("rmbRate").GetComponentInChildren<InputField>().text, out person.rate);
@@ -131,7 +131,7 @@ public class CCDK : MonoBehaviour
         //计算vip奖励
         for (int i = vip; i <= person.vip; i++)
         {
-            reward += (goldVipid + i) + "-1";
+            reward += (vipGiftBaseId + i) + "-1";
             if (i < person.vip)
             {
                 reward += "+";
@@ -200,14 +200,14 @@ public class CCDK : MonoBehaviour
         rmb.InnerText = person.rmb.ToString();
         XmlElement rmbCount = xmlDoc.CreateElement("RMBCount");
         rmbCount.InnerText = person.RMBCount.ToString();
-        XmlElement nodeRmb = xmlDoc.CreateElement("VIP");
-        nodeRmb.InnerText = person.vip.ToString();
-        XmlElement nodepoint = xmlDoc.CreateElement("VIPScore");
-        nodepoint.InnerText = person.vipscore.ToString();
-        XmlElement nodegoldvip = xmlDoc.CreateElement("GoldCard");
-        nodegoldvip.InnerText = person.GoldCard.ToString();
-        XmlElement nodetimingvip = xmlDoc.CreateElement("GemCard");
-        nodetimingvip.InnerText = person.GemCard.ToString();
+        XmlElement nodevip = xmlDoc.CreateElement("VIP");
+        nodevip.InnerText = person.vip.ToString();
+        XmlElement nodevipscore = xmlDoc.CreateElement("VIPScore");
+        nodevipscore.InnerText = person.vipscore.ToString();
+        XmlElement nodegoldcard = xmlDoc.CreateElement("GoldCard");
+        nodegoldcard.InnerText = person.GoldCard.ToString();
+        XmlElement nodegemcard = xmlDoc.CreateElement("GemCard");
+        nodegemcard.InnerText = person.GemCard.ToString();
         XmlElement nodecontent = xmlDoc.CreateElement("Content");
         nodecontent.InnerText = person.content;
         XmlElement nodecdk = xmlDoc.CreateElement("CDK");
@@ -227,10 +227,10 @@ public class CCDK : MonoBehaviour
         elmNew.AppendChild(gameName);
         elmNew.AppendChild(rmb);
         elmNew.AppendChild(rmbCount);
-        elmNew.AppendChild(nodeRmb);
-        elmNew.AppendChild(nodepoint);
-        elmNew.AppendChild(nodegoldvip);
-        elmNew.AppendChild(nodetimingvip);
+        elmNew.AppendChild(nodevip);
+        elmNew.AppendChild(nodevipscore);
+        elmNew.AppendChild(nodegoldcard);
+        elmNew.AppendChild(nodegemcard);
         elmNew.AppendChild(nodecontent);        
         elmNew.AppendChild(nodecdk);
         elmNew.AppendChild(nodereward);
@@ -249,11 +249,11 @@ public class CCDK : MonoBehaviour
             //创建XML文件
             XmlDocument xmlDoc = new XmlDocument();
             XmlElement root = xmlDoc.CreateElement("root_CharacterTmp");
-            XmlElement express = xmlDoc.CreateElement("CharacterTmp");
-            express.SetAttribute("Index", root.ChildNodes.Count.ToString());
-            express.SetAttribute("ObjectID", person.ObjectID);
-            AddNode(person, xmlDoc, express);
-            root.AppendChild(express);
+            XmlElement elmNew = xmlDoc.CreateElement("CharacterTmp");
+            elmNew.SetAttribute("Index", root.ChildNodes.Count.ToString());
+            elmNew.SetAttribute("ObjectID", person.ObjectID);
+            AddNode(person, xmlDoc, elmNew);
+            root.AppendChild(elmNew);
             xmlDoc.AppendChild(root);
             xmlDoc.Save(filePath);
         }
@@ -447,45 +447,45 @@ public class CCDK : MonoBehaviour
         {
             rmb += listnp.Sum(t => t.rmb);
         }
-        float ra = 1.1f;
+        float bonusRate = 1.1f;
         // Each tier includes its lower bound; totals of 0 or less match no branch and keep 1.1.
         if (rmb > 0 && rmb < 100)
         {
-            ra = 1.1f;
+            bonusRate = 1.1f;
         }
         else if (rmb >= 100 && rmb < 200)
         {
-            ra = 1.2f;
+            bonusRate = 1.2f;
         }
         else if (rmb >= 200 && rmb < 500)
         {
-            ra = 1.3f;
+            bonusRate = 1.3f;
         }
         else if (rmb >= 500 && rmb < 1000)
         {
-            ra = 1.5f;
+            bonusRate = 1.5f;
         }
         else if (rmb >= 1000 && rmb < 1500)
         {
-            ra = 1.7f;
+            bonusRate = 1.7f;
         }
         else if (rmb >= 1500 && rmb < 2000)
         {
-            ra = 1.8f;
+            bonusRate = 1.8f;
         }
         else if (rmb >= 2000 && rmb < 2500)
         {
-            ra = 1.9f;
+            bonusRate = 1.9f;
         }
         else if (rmb >= 2500 && rmb < 3000)
         {
-            ra = 2;
+            bonusRate = 2;
         }
         else if (rmb >= 3000)
         {
             // Integer division makes the rate step every full 1000. For a total of 5500: 2.07 + 2
             // * 0.07 = 2.21.
-            ra = 2.07f + ((rmb - 3000) / 1000) * (0.07f);
+            bonusRate = 2.07f + ((rmb - 3000) / 1000) * (0.07f);
         }
         if (person.GoldCard > 0)
         {
@@ -498,9 +498,9 @@ public class CCDK : MonoBehaviour
             rmb -= (person.GemCard * 60);
         }
 
-        // The long cast keeps rmb * 5000 from overflowing int. The result is half of rmb * ra,
+        // The long cast keeps rmb * 5000 from overflowing int. The result is half of rmb * bonusRate,
         // truncated, plus 1. For 30 at 1.1: 16.5 becomes 16, plus 1 gives 17.
-        int scorecount = ((int)((rmb) * (long)5000 * ra / 10000f)) + 1;
+        int scorecount = ((int)((rmb) * (long)5000 * bonusRate / 10000f)) + 1;
         int vipscore = person.vipscore;
         if (listnp != null)
         {
@@ -593,8 +593,8 @@ public class CCDK : MonoBehaviour
     /// </summary>
     private void UpdateCDK()
     {
-        BmobUnity bu = GameObject.Find("GameObjectBU").transform.Find("GameObjectCDK").GetComponent<BmobUnity>(); ;
-        bu.Login<MyBmobUser>("redeem_operator", "YOUR_PASSWORD",
+        BmobUnity bmob = GameObject.Find("GameObjectBU").transform.Find("GameObjectCDK").GetComponent<BmobUnity>(); ;
+        bmob.Login<MyBmobUser>("redeem_operator", "YOUR_PASSWORD",
           (resp, exception) =>
           {
               if (exception != null)
@@ -603,7 +603,7 @@ public class CCDK : MonoBehaviour
                   return;
               }
               resp.notice = "A";
-              bu.UpdateUser(resp.objectId, (BmobUser)resp, resp.sessionToken,
+              bmob.UpdateUser(resp.objectId, resp, resp.sessionToken,
                   (updateResp, updateException) =>
                   {
                       if (updateException != null)
@@ -657,8 +657,8 @@ public class CCDK : MonoBehaviour
     {
         BmobQuery mBmobQuery = new BmobQuery();
         mBmobQuery.WhereEqualTo("username", "redeem_operator");
-        BmobUnity bu = GameObject.Find("GameObjectBU").transform.Find("GameObjectCDK").GetComponent<BmobUnity>(); ;
-        bu.Login<MyBmobUser>("redeem_operator", "YOUR_PASSWORD",
+        BmobUnity bmob = GameObject.Find("GameObjectBU").transform.Find("GameObjectCDK").GetComponent<BmobUnity>(); ;
+        bmob.Login<MyBmobUser>("redeem_operator", "YOUR_PASSWORD",
           (resp, exception) =>
           {
               if (exception != null)
@@ -668,7 +668,7 @@ public class CCDK : MonoBehaviour
               }
               // The whole list replaces the reward field. Earlier content is not merged in.
               resp.reward = json;
-              bu.UpdateUser(resp.objectId, resp, resp.sessionToken, (updateResp, updateException) =>
+              bmob.UpdateUser(resp.objectId, resp, resp.sessionToken, (updateResp, updateException) =>
               {
                   if (updateException != null)
                   {

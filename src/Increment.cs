@@ -18,16 +18,16 @@ public class Increment
         UIManager.manager.tran.Find("TopPanel/BGClick/InputField").GetComponent<InputField>().text = defaultname;
         UIManager.manager.tran.Find("TopPanel/BGClick/InputField/Placeholder").GetComponent<Text>().text =
             "请输入新的昵称";
-        Button ran = UIManager.manager.tran.Find("TopPanel/BGClick/Rand").GetComponent<Button>();
+        Button randomButton = UIManager.manager.tran.Find("TopPanel/BGClick/Rand").GetComponent<Button>();
         // Listeners are cleared first because this shared dialog is reused by CDK and would
         // otherwise fire every earlier handler too.
-        ran.onClick.RemoveAllListeners();
-        ran.onClick.AddListener(() =>
+        randomButton.onClick.RemoveAllListeners();
+        randomButton.onClick.AddListener(() =>
         {
             defaultname = GetName();
             UIManager.manager.tran.Find("TopPanel/BGClick/InputField").GetComponent<InputField>().text = defaultname;
         });
-        ran.gameObject.SetActive(true);
+        randomButton.gameObject.SetActive(true);
         Button confirm = UIManager.manager.tran.Find("TopPanel/BGClick/Sure").GetComponent<Button>();
         confirm.GetComponentInChildren<Text>().text = "确认修改";
         confirm.onClick.RemoveAllListeners();
@@ -229,22 +229,22 @@ public class Increment
                     {
                         for (int j = 0; j < 4; j++)
                         {
-                            Item temp = StartBattle.player.holelist[i][j];
-                            if (temp != null)
+                            Item gem = StartBattle.player.holelist[i][j];
+                            if (gem != null)
                             {
                                 // Non-numeric ids parse to 0 and are skipped.
-                                int.TryParse(temp.id, out int id);
+                                int.TryParse(gem.id, out int id);
                                 if (id != 0)
                                 {
                                     // Two id ranges are converted, each from just above x000 up to
                                     // x2009 inclusive.
                                     if (id > 9018000 && id <= 9022009)
                                     {
-                                        StartBattle.player.holelist[i][j] = DragUI.ChangeGemElement(temp, index + 1, true);
+                                        StartBattle.player.holelist[i][j] = DragUI.ChangeGemElement(gem, index + 1, true);
                                     }
                                     else if (id > 9008000 && id <= 9012009)
                                     {
-                                        StartBattle.player.holelist[i][j] = DragUI.ChangeGemElement(temp, index + 1, true);
+                                        StartBattle.player.holelist[i][j] = DragUI.ChangeGemElement(gem, index + 1, true);
                                     }
                                 }
                             }
@@ -311,21 +311,21 @@ public class Increment
         {
             // The dialog closes before validation, so an invalid code needs the dialog reopened.
             UIManager.manager.tran.Find("TopPanel/BGClick").gameObject.SetActive(false);
-            string nick = UIManager.manager.tran.Find("TopPanel/BGClick/InputField").GetComponent<InputField>().text.Trim();
-            if (string.IsNullOrEmpty(nick))
+            string code = UIManager.manager.tran.Find("TopPanel/BGClick/InputField").GetComponent<InputField>().text.Trim();
+            if (string.IsNullOrEmpty(code))
             {
                 HelloBmob.manager.ShowTip("在群里回复“礼包”即可得到CDK...", false);
                 return;
             }
             // Codes shorter than five characters are rejected after trimming.
-            if (nick.Length < 5)
+            if (code.Length < 5)
             {
                 HelloBmob.manager.ShowTip("在群里回复“CDK”即可得到CDK...", false);
                 return;
             }
-            if (nick == "20185182018")
+            if (code == "20185182018")
             {
-                string temp;
+                string firstTip;
                 // player.cdk acts as a one-time flag; the daily reward clears it, so a second
                 // entry shows the come-back-tomorrow tip.
                 if (StartBattle.player.cdk)
@@ -333,15 +333,15 @@ public class Increment
                     StartBattle.player.cdk = false;
                     // Setting alreadyNextCDK lets the next other code reach GetReward.
                     HelloBmob.manager.alreadyNextCDK = true;
-                    int acc = 1;
+                    int count = 1;
                     Item item = UIManager.manager.GetItem("鱼香肉丝", 0);
-                    UIManager.manager.knapsack.AddItem(item, true, acc);
-                    temp = "得到每日福利" + HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName) + "*" + acc;
-                    acc = 2;
+                    UIManager.manager.knapsack.AddItem(item, true, count);
+                    firstTip = "得到每日福利" + HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName) + "*" + count;
+                    count = 2;
                     item = UIManager.manager.GetItem("10000元宝", 0);
-                    UIManager.manager.knapsack.AddItem(item, true, acc);
+                    UIManager.manager.knapsack.AddItem(item, true, count);
                     HelloBmob.manager.ShowTip("得到每日福利" + HelloBmob.manager.GetQualityColor(false, item.quality, item.nickName)
-                        + "*" + acc + "\n" + temp, false);
+                        + "*" + count + "\n" + firstTip, false);
                 }
                 else
                 {
@@ -355,7 +355,7 @@ public class Increment
                 if (HelloBmob.manager.alreadyNextCDK)
                 {
                     HelloBmob.manager.alreadyNextCDK = false;
-                    HelloBmob.manager.GetReward(nick);
+                    HelloBmob.manager.GetReward(code);
                 }
                 else
                 {
@@ -400,17 +400,17 @@ public class Increment
     public string GetName()
     {
         List<string> list = new List<string>();
-        string nick = Resources.Load<TextAsset>("Config/Names").text;
-        string[] str = nick.Split(',');
+        string namesText = Resources.Load<TextAsset>("Config/Names").text;
+        string[] names = namesText.Split(',');
         // Random.Range with int bounds excludes the upper bound, so every index is valid.
-        int ran = Random.Range(0, str.Length);
-        return str[ran];
+        int index = Random.Range(0, names.Length);
+        return names[index];
     }
 
     public bool ContainDefaultName(string nick)
     {
-        string str = Resources.Load<TextAsset>("Config/Names").text;
+        string namesText = Resources.Load<TextAsset>("Config/Names").text;
         // Plain substring test on the raw config text, so a fragment of a name also matches.
-        return str.Contains(nick);
+        return namesText.Contains(nick);
     }
 }
