@@ -26,8 +26,6 @@ public  class Achievement : MonoBehaviour
 
 public void Init()
     {
-        Transform _Transform = UIManager.manager.tran;
-
         // Init only hides this object.
         base.gameObject.SetActive(false);
     }

@@ -7,9 +7,9 @@ public class BOSS : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		
-		string sign1 = PlayerPrefs.GetString("BOSSINFO");
+		string bossInfo = PlayerPrefs.GetString("BOSSINFO");
 
-		if (string.IsNullOrEmpty( sign1))
+		if (string.IsNullOrEmpty( bossInfo))
 		{
 
 

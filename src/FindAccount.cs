@@ -13,7 +13,7 @@ public class FindAccount : MonoBehaviour
         string deviceUID = SystemInfo.deviceUniqueIdentifier;
         // Keeps 21 characters of the encrypted identifier starting at index 3; Substring throws if
         // the encrypted text is shorter than 24 characters.
-        string encry = EncryptionCode.Encrypt(deviceUID).Substring(3, 21);
-        input.text = encry;
+        string account = EncryptionCode.Encrypt(deviceUID).Substring(3, 21);
+        input.text = account;
     }
 }
